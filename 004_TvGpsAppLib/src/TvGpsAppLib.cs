@@ -248,9 +248,10 @@ namespace TvGpsAppLib
                         continue;
                     }
 
-                    strNmeaStringWithDollar = "$" + strNMEARawWordsArray[i];
-                    // Word 0 is the sentence id, such as "$GPRMC". Checksums stay attached to the
-                    // last word of each sentence.
+                    // The "*hh" checksum is cut off, so the last word of each sentence parses as
+                    // a number.
+                    strNmeaStringWithDollar = "$" + strNMEARawWordsArray[i].Split('*')[0];
+                    // Word 0 is the sentence id, such as "$GPRMC".
                     strNMEAWordsArray = strNmeaStringWithDollar.Split(',');
 
                     if (strNMEAWordsArray[0].Length > 0 || !(strNMEAWordsArray[0].Trim() == ""))
