@@ -11,4 +11,4 @@ if [ -n "$need" ]; then
 fi
 dotnet build GpsSuite.slnx -nologo -v q
 export MONO_IOMAP=all
-xvfb-run -a mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe bin/Tests.dll -parallel none
+xvfb-run -a env LD_PRELOAD="$PWD/bin/libptyshim.so" mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe bin/Tests.dll -parallel none

@@ -37,8 +37,7 @@ namespace TvGpsAppLib
         public string g_strComPortName;
         public string g_strFixType;                                   // Whether Fix is 2D or 3D
         /// <summary>
-        /// Set in the constructor and zeroed by ClearExportedVariables. After a clear, speeds come
-        /// out as 0 until a new instance is built.
+        /// Knots to mph, set in the constructor.
         /// </summary>
         private static double MPHPerKnot;
         public bool b_IsProcessingData;
@@ -753,7 +752,6 @@ namespace TvGpsAppLib
                     GsvSatDataObj[i].g_dAzimuth = 0; GsvSatDataObj[i].g_dElevation = 0; GsvSatDataObj[i].g_dSatId = 0; GsvSatDataObj[i].g_dSNR = 0;
                 }
 
-                MPHPerKnot = 0;
                 g_strComPortName = "";
                 g_strFixType = "";
                 g_nUtcHours = 0;
