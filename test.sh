@@ -11,4 +11,7 @@ if [ -n "$need" ]; then
 fi
 dotnet build GpsSuite.slnx -nologo -v q
 export MONO_IOMAP=all
-xvfb-run -a env LD_PRELOAD="$PWD/bin/libptyshim.so" mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe bin/Tests.dll -parallel none
+# The tests get a home of their own: Mono's registry, LocalApplicationData and the stand-ins' state live there.
+runner=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
+export HOME=$(mktemp -d)
+xvfb-run -a env LD_PRELOAD="$PWD/bin/libptyshim.so" mono "$runner" bin/Tests.dll -parallel none -noshadow

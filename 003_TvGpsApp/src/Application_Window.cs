@@ -574,11 +574,13 @@ namespace TvGpsApp
                     arrAppName = RegKey.GetSubKeyNames();
                     // Every subkey becomes an entry, including the two built-in maps. Items are
                     // appended without clearing, so callers clear the list before calling again.
+                    // An entry shows its Name value, which keeps its case where the registry
+                    // gives subkey names in lower case (Mono).
                     if (RegKey.SubKeyCount > 0)
                     {
                         for (uint uiCount = 0; uiCount < RegKey.SubKeyCount; uiCount++)
                         {
-                            Application_ListBox.Items.Add(arrAppName[uiCount]);
+                            Application_ListBox.Items.Add(Convert.ToString(RegKey.OpenSubKey(arrAppName[uiCount]).GetValue("Name", arrAppName[uiCount])));
                         }
                     }
                     RegKey.Close();

@@ -1,0 +1,15 @@
+#!/bin/bash
+# Starts one program from bin/ (build it first with ./test.sh) under Xvfb with the stand-ins:
+# the GPS receiver stand-in is linked as COM<n> in bin/ (n = NmeaComPort of the GPSESvr settings)
+# and feeds stubs/receiver/sample.nmea, or the NMEA file given as the second argument.
+# Usage: ./run.sh TvGpsApp|TvMaps [nmea file]
+set -e
+cd "$(dirname "$0")"
+program=${1:?TvGpsApp or TvMaps}
+settings=${GPSESVR_SETTINGS:-$HOME/.local/share/GPSEnabler/GPSESvr.ini}
+port=$(sed -n 's/^NmeaComPort=//p' "$settings" 2>/dev/null | tail -1)
+stubs/receiver/gps-receiver.sh "${port:-7}" bin ${2:+"$2"} &
+receiver=$!
+trap 'kill $receiver 2>/dev/null' EXIT
+cd bin
+MONO_IOMAP=all xvfb-run -a -s "-screen 0 1024x768x24" env LD_PRELOAD="$PWD/libptyshim.so" mono "$program.exe"

@@ -1,0 +1,123 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using TvGpsApp;
+using Xunit;
+
+namespace Tests
+{
+    public class TvGpsAppTests
+    {
+        public TvGpsAppTests()
+        {
+            Ui.FreshRegistry();
+            Ui.Gpse();
+        }
+
+        [Fact]
+        public void FirstStartCreatesSettingsAndBuiltInsAndMenusOpenTheirWindows()
+        {
+            Assert.Equal("mph", Ui.GpsKey().GetValue("UnitsOfSpeed"));
+            Assert.Equal(3, Ui.GpsKey().GetValue("FixInterval"));
+            Assert.EndsWith("TvMaps.exe", (string)Ui.GpsKey("MS Virtual Earth").GetValue("Path"));
+            using (var main = new TvGpsApp.TvGpsApp())
+            {
+                main.Show();
+                Assert.Equal("ZalneRia GPS", main.Text);
+                Assert.Equal("Google Maps Online", main.GPSApp_ComboBox.SelectedItem);
+
+                main.Configuration_Menu.PerformClick();
+                var config = (Configuration_Window)Ui.Open(f => f is Configuration_Window);
+                Assert.Equal("Configuration", config.Text);
+                Assert.False(main.Configuration_Menu.Enabled);
+                Ui.Click(config, "Conf_Cancel_Button");
+                Assert.True(main.Configuration_Menu.Enabled);
+                Assert.Null(Ui.Open(f => f is Configuration_Window));
+
+                main.Application_Menu.PerformClick();
+                var apps = (Application_Window)Ui.Open(f => f is Application_Window);
+                Assert.Contains("MS Virtual Earth", apps.Application_ListBox.Items.Cast<string>());
+                Assert.False(main.Application_Menu.Enabled);
+                Ui.Click(apps, "App_Cancel_Button");
+                Assert.True(main.Application_Menu.Enabled);
+            }
+        }
+
+        [Fact]
+        public void ApplicationsAreAddedEditedMadeDefaultAndDeleted()
+        {
+            using (var main = new TvGpsApp.TvGpsApp())
+            {
+                main.Show();
+                var add = new New_Application_Dialog(main);
+                add.App_New_Name_TextBox.Text = "Tracker";
+                add.App_New_Path_TextBox.Text = "/opt/tracker.exe";
+                Ui.Click(add, "App_New_OK_Button");
+                Assert.Equal("/opt/tracker.exe", Ui.GpsKey("Tracker").GetValue("Path"));
+                Assert.Equal(0, Ui.GpsKey("Tracker").GetValue("IsDefApp"));
+                Assert.Contains("Tracker", main.GPSApp_ComboBox.Items.Cast<string>());
+
+                // The same name asks to overwrite.
+                add = new New_Application_Dialog(main);
+                add.App_New_Name_TextBox.Text = "tracker";
+                add.App_New_Path_TextBox.Text = "/opt/tracker2.exe";
+                Ui.Script(Ui.Box(DialogResult.Yes));
+                Ui.Click(add, "App_New_OK_Button");
+                Assert.StartsWith("An application with the same name", Ui.LastMessage);
+                Assert.Equal("/opt/tracker2.exe", Ui.GpsKey("Tracker").GetValue("Path"));
+
+                var edit = new Edit_Application_Dialog(main) { g_strEdit_SelectedAppName = "tracker" };
+                edit.App_Edit_Name_TextBox.Text = "Logger";
+                edit.App_Edit_Path_TextBox.Text = "/opt/logger.exe";
+                Ui.Click(edit, "App_Edit_OK_Button");
+                Assert.Null(Ui.GpsKey("Tracker"));
+                Assert.Equal("/opt/logger.exe", Ui.GpsKey("Logger").GetValue("Path"));
+
+                var apps = new Application_Window(main);
+                apps.Show();
+                apps.Application_ListBox.SelectedItem = "Logger";
+                Ui.Click(apps, "Set_Default_Button");
+                Ui.Click(apps, "App_Ok_Button");
+                Assert.Equal("Logger", Ui.GpsKey().GetValue("Default_App_Name"));
+                Assert.Equal("/opt/logger.exe", Ui.GpsKey().GetValue("Default_App_Path"));
+                Assert.Equal(1, Ui.GpsKey("Logger").GetValue("IsDefApp"));
+                Assert.Equal("Logger", main.GPSApp_ComboBox.SelectedItem);
+
+                apps = new Application_Window(main);
+                apps.Show();
+                apps.Application_ListBox.SelectedItem = "Logger";
+                Assert.False(apps.App_Delete_Button.Enabled);
+                apps.Application_ListBox.SelectedItem = "Google Maps Online";
+                Assert.False(apps.App_Delete_Button.Enabled);
+                Assert.False(apps.App_Edit_Button.Enabled);
+
+                apps.Close();
+                new TvGpsApp.TvGpsApp().AddApplicationInfoToRegistry("Old", "/opt/old.exe", false);
+                apps = new Application_Window(main);
+                apps.Show();
+                apps.Application_ListBox.SelectedItem = "Old";
+                Assert.True(apps.App_Delete_Button.Enabled);
+                Ui.Script(Ui.Box(DialogResult.Yes));
+                Ui.Click(apps, "App_Delete_Button");
+                Assert.Null(Ui.GpsKey("Old"));
+                Assert.DoesNotContain("Old", main.GPSApp_ComboBox.Items.Cast<string>());
+                apps.Close();
+            }
+        }
+
+        [Theory]
+        [InlineData("", "/opt/a.exe", "Please enter the application name.")]
+        [InlineData("A", "/opt/a.txt", "Please enter a valid application path ending in .exe.")]
+        public void AnInvalidNewApplicationIsWarnedAndNotSaved(string name, string path, string warning)
+        {
+            var add = new New_Application_Dialog(new TvGpsApp.TvGpsApp());
+            add.App_New_Name_TextBox.Text = name;
+            add.App_New_Path_TextBox.Text = path;
+            Ui.Script(Ui.Box());
+            Ui.Click(add, "App_New_OK_Button");
+            Assert.Equal(warning, Ui.LastMessage);
+            Assert.Equal(2, Ui.GpsKey().SubKeyCount);
+        }
+    }
+}
