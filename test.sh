@@ -14,4 +14,4 @@ export MONO_IOMAP=all
 # The tests get a home of their own: Mono's registry, LocalApplicationData and the stand-ins' state live there.
 runner=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
 export HOME=$(mktemp -d)
-xvfb-run -a env LD_PRELOAD="$PWD/bin/libptyshim.so" mono "$runner" bin/Tests.dll -parallel none -noshadow
+xvfb-run -a env LD_PRELOAD="$PWD/bin/libptyshim.so" mono "$runner" bin/Tests.dll -parallel none -noshadow -appdomains denied

@@ -10,7 +10,7 @@ namespace Tests
     /// <summary>Starts the receiver stand-in (stubs/receiver) as COM9 in a fresh working folder.</summary>
     public sealed class Receiver : IDisposable
     {
-        public static readonly string Root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ".."));
+        public static readonly string Root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(Receiver).Assembly.Location), ".."));
         readonly Process socat;
         readonly string oldDir = Environment.CurrentDirectory;
 
@@ -34,7 +34,7 @@ namespace Tests
         public void Dispose()
         {
             Environment.CurrentDirectory = oldDir;
-            socat.Kill();
+            if (!socat.HasExited) socat.Kill();
             socat.WaitForExit();
         }
     }
