@@ -17,6 +17,7 @@ using System.Threading;
 using COMAdmin;
 using SensEvents;
 using TvMaps.Properties;
+using TvGpsApp;
 namespace TvMaps
 {
     /// <summary>
@@ -438,16 +439,16 @@ namespace TvMaps
         /// </summary>
         private void CheckRegistry()
         {
-            RegistryKey regKeyTVSM = Registry.CurrentUser.OpenSubKey(@"Software\\Evritra", RegistryKeyPermissionCheck.ReadWriteSubTree, RegistryRights.FullControl);
+            RegistryKey regKeyTVSM = Registry.CurrentUser.OpenSubKey(@"Software\Evritra", RegistryKeyPermissionCheck.ReadWriteSubTree, RegistryRights.FullControl);
 
             if (regKeyTVSM == null)
             {
-                regKeyTVSM = Registry.CurrentUser.CreateSubKey(@"Software\\Evritra", RegistryKeyPermissionCheck.ReadWriteSubTree);
+                regKeyTVSM = Registry.CurrentUser.CreateSubKey(@"Software\Evritra", RegistryKeyPermissionCheck.ReadWriteSubTree);
             }
 
             // RegKeyDefApp stays open for the life of the form. UpdateStatusLabel reads
             // UnitsOfSpeed through it, and it is closed only on form closing or shutdown.
-            RegKeyDefApp = Registry.CurrentUser.OpenSubKey(@"Software\\Evritra\\GpsEnabler", RegistryKeyPermissionCheck.ReadWriteSubTree, RegistryRights.FullControl);
+            RegKeyDefApp = Registry.CurrentUser.OpenSubKey(@"Software\Evritra\GpsEnabler", RegistryKeyPermissionCheck.ReadWriteSubTree, RegistryRights.FullControl);
 
             if (RegKeyDefApp == null)
             {
@@ -461,7 +462,7 @@ namespace TvMaps
                 }
             }
 
-            RegistryKey regKeyApp = Registry.CurrentUser.OpenSubKey(@"Software\\Evritra\\GpsEnabler\\ZalneRia Maps", RegistryKeyPermissionCheck.ReadWriteSubTree, RegistryRights.FullControl);
+            RegistryKey regKeyApp = Registry.CurrentUser.OpenSubKey(@"Software\Evritra\GpsEnabler\ZalneRia Maps", RegistryKeyPermissionCheck.ReadWriteSubTree, RegistryRights.FullControl);
             if (regKeyApp == null)
             {
                 regKeyApp = RegKeyDefApp.CreateSubKey("ZalneRia Maps", RegistryKeyPermissionCheck.ReadWriteSubTree);
@@ -964,7 +965,7 @@ namespace TvMaps
             IntPtr hwndGpsEnabler = FindWindow(null, "ZalneRia GPS");
             if (hwndGpsEnabler.ToInt32() == 0)
             {
-                ProcessStartInfo oStartInfo = new ProcessStartInfo(System.Windows.Forms.Application.StartupPath + @"\TvGpsApp.exe");
+                ProcessStartInfo oStartInfo = new ProcessStartInfo(Path.Combine(System.Windows.Forms.Application.StartupPath, "TvGpsApp.exe"));
                 oStartInfo.UseShellExecute = true;
                 Process.Start(oStartInfo);
             }
@@ -1339,7 +1340,7 @@ namespace TvMaps
                 {
                     if (Program.PingInternet())
                     {
-                        RegistryKey regKey = Registry.CurrentUser.OpenSubKey(@"Software\\Evritra\\GpsEnabler\\ZalneRia Maps", RegistryKeyPermissionCheck.ReadWriteSubTree, RegistryRights.FullControl);
+                        RegistryKey regKey = Registry.CurrentUser.OpenSubKey(@"Software\Evritra\GpsEnabler\ZalneRia Maps", RegistryKeyPermissionCheck.ReadWriteSubTree, RegistryRights.FullControl);
 
                         if (mapStyle == "Google Maps")
                         {

@@ -12,5 +12,17 @@ namespace TvMaps.Properties {
                 return defaultInstance;
             }
         }
+        
+        /// <summary>
+        ///   The host that Program.PingInternet pings to tell whether the map service can be reached.
+        /// </summary>
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("www.bing.com")]
+        public string PingHost {
+            get {
+                return ((string)(this["PingHost"]));
+            }
+        }
     }
 }

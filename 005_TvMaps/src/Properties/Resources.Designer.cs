@@ -1,0 +1,49 @@
+namespace TvMaps.Properties {
+    
+    
+    /// <summary>
+    ///   A strongly-typed resource class, for looking up localized strings, etc.
+    /// </summary>
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "2.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    internal class Resources {
+        
+        private static global::System.Resources.ResourceManager resourceMan;
+        
+        private static global::System.Globalization.CultureInfo resourceCulture;
+        
+        internal Resources() {
+        }
+        
+        /// <summary>
+        ///   Returns the cached ResourceManager instance used by this class.
+        /// </summary>
+        internal static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    resourceMan = new global::System.Resources.ResourceManager("TvMaps.Properties.Resources", typeof(Resources).Assembly);
+                }
+                return resourceMan;
+            }
+        }
+        
+        internal static System.Drawing.Bitmap OptionsIcon {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("OptionsIcon", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap OptionsIconActivated {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("OptionsIconActivated", resourceCulture)));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap OptionsIconPressed {
+            get {
+                return ((System.Drawing.Bitmap)(ResourceManager.GetObject("OptionsIconPressed", resourceCulture)));
+            }
+        }
+    }
+}
