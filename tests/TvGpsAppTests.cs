@@ -52,9 +52,18 @@ namespace Tests
                 main.Show();
                 var add = new New_Application_Dialog(main);
                 add.App_New_Name_TextBox.Text = "Tracker";
-                add.App_New_Path_TextBox.Text = "/opt/tracker.exe";
+                // The browse button's file dialog picks an existing .exe.
+                string exe = Path.Combine(Path.GetTempPath(), "tracker.exe");
+                File.WriteAllText(exe, "");
+                Ui.Script(new Ui.Step
+                {
+                    Find = () => Ui.Open(f => f.GetType().Name == "DialogForm"),
+                    Act = f => { object dialog = Ui.Get<object>(f, "owner"); Ui.Get<ComboBox>(dialog, "fileNameComboBox").Text = exe; Ui.Click(dialog, "openSaveButton"); }
+                });
+                Ui.Click(add, "App_New_Path_Button");
+                Assert.Equal(exe, add.App_New_Path_TextBox.Text);
                 Ui.Click(add, "App_New_OK_Button");
-                Assert.Equal("/opt/tracker.exe", Ui.GpsKey("Tracker").GetValue("Path"));
+                Assert.Equal(exe, Ui.GpsKey("Tracker").GetValue("Path"));
                 Assert.Equal(0, Ui.GpsKey("Tracker").GetValue("IsDefApp"));
                 Assert.Contains("Tracker", main.GPSApp_ComboBox.Items.Cast<string>());
 
