@@ -44,7 +44,7 @@ namespace TvGpsApp
         public Label Speed_Label;
         public Timer Display_Timer;
 
-        public global::TvGpsAppLib.TvGpsAppLib g_oGpsLib = new global::TvGpsAppLib.TvGpsAppLib();
+        public GPSC.GpsComServer g_oGpsLib = new GPSC.GpsComServer();
         private GoogleMap g_oGoogleMap = new GoogleMap();
 
         public TvGpsApp()
@@ -378,7 +378,7 @@ namespace TvGpsApp
             switch (strUnit.ToUpper())
             {
                 case "KM/H":
-                    Speed_Label.Text = (g_oGpsLib.g_dSpeedMph * 1.609344).ToString("0.00") + " km/h";
+                    Speed_Label.Text = g_oGpsLib.SpeedKph.ToString("0.00") + " km/h";
                     break;
                 case "KNOTS":
                     Speed_Label.Text = g_oGpsLib.g_strSpeedDefault + " knots";

@@ -10,7 +10,6 @@ namespace GPSC
     /// </summary>
     [ComVisible(true)]
     [ProgId("GPSC.GpsComServer")]
-    [ClassInterface(ClassInterfaceType.AutoDispatch)]
     public class GpsComServer : global::TvGpsAppLib.TvGpsAppLib
     {
         private const double KphPerMph = 1.609344;
