@@ -79,13 +79,16 @@ namespace Tests
             return new Step { Find = () => Open(x => x is T), Act = f => act((T)f) };
         }
 
-        /// <summary>Answers the next message box and keeps its text.</summary>
+        /// <summary>
+        /// Answers the next message box and keeps its text. The box is taken from its owner first:
+        /// a window left with an owned box fails in Mono's finalizer once GDI+ has shut down at exit.
+        /// </summary>
         public static Step Box(DialogResult answer = DialogResult.OK)
         {
             return new Step
             {
                 Find = () => Open(x => x.GetType().Name == "MessageBoxForm"),
-                Act = f => { Messages.Add(Get<string>(f, "msgbox_text")); f.DialogResult = answer; }
+                Act = f => { Messages.Add(Get<string>(f, "msgbox_text")); f.Owner = null; f.DialogResult = answer; }
             };
         }
 

@@ -287,10 +287,14 @@ namespace TvGpsApp
             {
                 Logger.LogMessageDebug("TvGpsApp::Options_Menu_Click() : " + ex.ToString());
             }
-            OptionDialog dialog = new OptionDialog(bTrackingInXTRA);
-            dialog.ShowDialog(this);
-            if (dialog.g_bIsChanged)
-                Display_Timer.Interval = ReadFixInterval() * 1000;
+            // Owned windows are disposed: under Mono an owned window left to the finalizer lays out
+            // its owner after exit and crashes the program.
+            using (OptionDialog dialog = new OptionDialog(bTrackingInXTRA))
+            {
+                dialog.ShowDialog(this);
+                if (dialog.g_bIsChanged)
+                    Display_Timer.Interval = ReadFixInterval() * 1000;
+            }
         }
 
         #endregion
@@ -303,9 +307,12 @@ namespace TvGpsApp
         /// </summary>
         private void Start_Button_Click(object sender, EventArgs e)
         {
-            SimLockCheck_Window simCheck = new SimLockCheck_Window();
-            simCheck.Owner = this;
-            uint unResult = simCheck.ProcessSimLockCheck(Location);
+            uint unResult;
+            using (SimLockCheck_Window simCheck = new SimLockCheck_Window())
+            {
+                simCheck.Owner = this;
+                unResult = simCheck.ProcessSimLockCheck(Location);
+            }
             if (unResult != 0)
             {
                 Logger.LogMessageDebug("TvGpsApp::Start: SIM check result " + unResult + ", GPS stays off");
