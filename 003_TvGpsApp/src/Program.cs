@@ -42,7 +42,8 @@ namespace TvGpsApp
 
         private static void AddBuiltInApplication(RegistryKey regKey, string strName, string strPath)
         {
-            if (Array.IndexOf(regKey.GetSubKeyNames(), strName) >= 0)
+            // Looked up by name: Mono gives subkey names in lower case.
+            if (regKey.OpenSubKey(strName) != null)
                 return;
             RegistryKey appKey = regKey.CreateSubKey(strName);
             appKey.SetValue("Name", strName, RegistryValueKind.String);
