@@ -98,7 +98,8 @@ namespace Tests
         public static void FreshRegistry()
         {
             Registry.CurrentUser.DeleteSubKeyTree("Software\\Evritra", false);
-            Call(typeof(TvGpsApp.TvGpsApp).Assembly.GetType("TvGpsApp.Program"), "CheckRegistry");
+            using (var window = new TvGpsApp.TvGpsApp())
+                Call(typeof(TvGpsApp.TvGpsApp).Assembly.GetType("TvGpsApp.Program"), "CheckRegistry", window);
         }
 
         public static RegistryKey GpsKey(string sub = null)

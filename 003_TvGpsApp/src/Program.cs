@@ -15,16 +15,17 @@ namespace TvGpsApp
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            CheckRegistry();
-            Application.Run(new TvGpsApp());
+            TvGpsApp window = new TvGpsApp();
+            CheckRegistry(window);
+            Application.Run(window);
         }
 
         /// <summary>
         /// Creates what the windows read as present and is missing: the GpsEnabler key, its
         /// option values, and the two built-in applications ("MS Virtual Earth" is the map
-        /// program beside this one). Values that exist are kept.
+        /// program beside this one), added through the main window. Values that exist are kept.
         /// </summary>
-        public static void CheckRegistry()
+        public static void CheckRegistry(TvGpsApp window)
         {
             RegistryKey regKey = Registry.CurrentUser.CreateSubKey("Software\\Evritra\\GpsEnabler");
             if (regKey.GetValue("UnitsOfSpeed") == null)
@@ -35,21 +36,12 @@ namespace TvGpsApp
                 regKey.SetValue("ShowWarning", "true", RegistryValueKind.String);
             if (regKey.GetValue("DownloadIntervalTime") == null)
                 regKey.SetValue("DownloadIntervalTime", 72, RegistryValueKind.DWord);
-            AddBuiltInApplication(regKey, "Google Maps Online", "");
-            AddBuiltInApplication(regKey, "MS Virtual Earth", Path.Combine(Application.StartupPath, "TvMaps.exe"));
-            regKey.Close();
-        }
-
-        private static void AddBuiltInApplication(RegistryKey regKey, string strName, string strPath)
-        {
             // Looked up by name: Mono gives subkey names in lower case.
-            if (regKey.OpenSubKey(strName) != null)
-                return;
-            RegistryKey appKey = regKey.CreateSubKey(strName);
-            appKey.SetValue("Name", strName, RegistryValueKind.String);
-            appKey.SetValue("Path", strPath, RegistryValueKind.String);
-            appKey.SetValue("IsDefApp", 0, RegistryValueKind.DWord);
-            appKey.Close();
+            if (regKey.OpenSubKey("Google Maps Online") == null)
+                window.AddApplicationInfoToRegistry("Google Maps Online", "", false);
+            if (regKey.OpenSubKey("MS Virtual Earth") == null)
+                window.AddApplicationInfoToRegistry("MS Virtual Earth", Path.Combine(Application.StartupPath, "TvMaps.exe"), false);
+            regKey.Close();
         }
     }
 }
