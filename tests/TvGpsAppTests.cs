@@ -88,8 +88,7 @@ namespace Tests
                 apps.Application_ListBox.SelectedItem = "Logger";
                 Ui.Click(apps, "Set_Default_Button");
                 Ui.Click(apps, "App_Ok_Button");
-                Assert.Equal("Logger", Ui.GpsKey().GetValue("Default_App_Name"));
-                Assert.Equal("/opt/logger.exe", Ui.GpsKey().GetValue("Default_App_Path"));
+                Assert.Equal(new object[] { "Logger", "/opt/logger.exe" }, Ui.StoredGpsValues("Default_App_Name", "Default_App_Path"));
                 Assert.Equal(1, Ui.GpsKey("Logger").GetValue("IsDefApp"));
                 Assert.Equal("Logger", main.GPSApp_ComboBox.SelectedItem);
 

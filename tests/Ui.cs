@@ -107,6 +107,31 @@ namespace Tests
             return Registry.CurrentUser.OpenSubKey("Software\\Evritra\\GpsEnabler" + (sub == null ? "" : "\\" + sub));
         }
 
+        /// <summary>
+        /// Values of the GpsEnabler key as the next start reads them: Mono writes its registry files
+        /// a few seconds after a change, and a new application domain reads them afresh.
+        /// </summary>
+        public static object[] StoredGpsValues(params string[] names)
+        {
+            System.Threading.Thread.Sleep(4000);
+            AppDomain next = AppDomain.CreateDomain("next start", null, new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(typeof(Ui).Assembly.Location) });
+            try
+            {
+                next.SetData("names", names);
+                next.DoCallBack(ReadGpsValues);
+                return (object[])next.GetData("values");
+            }
+            finally
+            {
+                AppDomain.Unload(next);
+            }
+        }
+
+        static void ReadGpsValues()
+        {
+            AppDomain.CurrentDomain.SetData("values", ((string[])AppDomain.CurrentDomain.GetData("names")).Select(n => GpsKey().GetValue(n)).ToArray());
+        }
+
         /// <summary>Writes the GPS Enabler stand-in's settings: its defaults with these changes.</summary>
         public static void Gpse(params string[] settings)
         {

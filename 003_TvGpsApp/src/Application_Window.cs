@@ -541,8 +541,12 @@ namespace TvGpsApp
                 RegistryKey RegKey1 = Registry.CurrentUser.OpenSubKey("Software\\Evritra\\GpsEnabler\\" + TvGpsApp.g_strDefaultAppName, true);
                 RegKey1.SetValue("IsDefApp", 1);
 
-                RegistryKey RegKey2 = Registry.CurrentUser.OpenSubKey("Software\\Evritra\\GpsEnabler\\" + strTempValue, true);
-                RegKey2.SetValue("IsDefApp", 0);
+                // Without a previous default there is no application key to clear.
+                if (strTempValue != "")
+                {
+                    RegistryKey RegKey2 = Registry.CurrentUser.OpenSubKey("Software\\Evritra\\GpsEnabler\\" + strTempValue, true);
+                    RegKey2.SetValue("IsDefApp", 0);
+                }
                 RegKey.Close();
                 RegKey1.Close();
             }
