@@ -70,6 +70,20 @@ namespace Tests
         }
 
         [Fact]
+        public void CloseInThePinWindowGivesTheMainWindowBack()
+        {
+            Ui.Gpse("NmeaComPort=9", "SimLocked=1");
+            using (var main = new TvGpsApp.TvGpsApp())
+            {
+                main.Show();
+                Ui.Script(Ui.On<SimLockCheck_Window>(w => Ui.Click(w, "SimLockCheck_Close_Button")));
+                Ui.Click(main.Start_Button);
+                Assert.False(main.Display_Timer.Enabled);
+                Assert.True(main.Enabled);
+            }
+        }
+
+        [Fact]
         public void ChangingTheFixIntervalInOptionsChangesTheRefreshPeriod()
         {
             using (var main = new TvGpsApp.TvGpsApp())

@@ -120,11 +120,11 @@ namespace TvGpsApp
         }
         private void SimLockCheck_Close_Button_Click(object sender, EventArgs e)
         {
-            // The unlocked message is cleared before hiding. Hiding rather than closing keeps this
-            // instance for the next ProcessSimLockCheck call.
+            // The unlocked message is cleared before closing. Close ends the modal dialog without
+            // disposing it, which keeps this instance for the next ProcessSimLockCheck call.
             if (Unlock_Status_Label_Value.Text == g_strSimChk_Label_SimUnlocked)
                 Unlock_Status_Label_Value.Text = "";
-            this.Hide();
+            this.Close();
         }
   /// <summary>
   /// SimLockCheck_Unlock_Button_Click() will handle the Unlock event
@@ -340,7 +340,7 @@ namespace TvGpsApp
                                 Unlock_Status_Label_Value.ForeColor = Color.White;
                                 Unlock_Status_Label_Value.Text = g_strSimChk_Label_SimLocked;
                                 PinRetriesLeft_TextBox.Text = Convert.ToString(g_nRetriesCountLeft);
-                                // Blocks until Close or Escape hides the window.
+                                // Blocks until Close or Escape ends the dialog.
                                 this.ShowDialog();
                                 this.Location = showlocation;
                                 this.TopMost = true;
