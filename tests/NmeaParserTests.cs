@@ -83,6 +83,18 @@ namespace Tests
         }
 
         [Fact]
+        public void ZeroSnrSatellitesOfTheFirstGsvSentenceAreSkippedAndTheOthersKept()
+        {
+            var lib = new TvGpsAppLib.TvGpsAppLib();
+            lib.ParseData("$GPGSV,2,1,06,02,10,050,,05,40,083,46,07,17,308,41,13,60,200,38*70\r\n" +
+                          "$GPGSV,2,2,06,15,30,120,35,21,05,010,30*79\r\n");
+            Assert.Equal(new double[] { 5, 40, 83, 46 }, Sat(lib, 0));
+            Assert.Equal(new double[] { 7, 17, 308, 41 }, Sat(lib, 1));
+            Assert.Equal(new double[] { 13, 60, 200, 38 }, Sat(lib, 2));
+            Assert.Equal(new double[] { 15, 21 }, new[] { lib.GsvSatDataObj[4].g_dSatId, lib.GsvSatDataObj[5].g_dSatId });
+        }
+
+        [Fact]
         public void MalformedSentenceIsLoggedNotThrown()
         {
             string log = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "GPSENABLER", "ErrorLog64lib.txt");

@@ -358,7 +358,7 @@ namespace TvGpsAppLib
                             if (SafeConvertToDouble(nmeaWordsArray[nGsvRefCount_1based * 4 + 3]) > 0)
                             {
                                 if (nGsvSatObjCountWithZeroSNR > 0)     //fixes the problem if duplicate values being writtent to array when there is a 1 or 2 or 3 Sats with SNR of 0
-                                    GsvObjIndex -= nGsvSatObjCountWithZeroSNR;
+                                    GsvObjIndex = nGsvRefCount_1based - 1 - nGsvSatObjCountWithZeroSNR;
 
                                 GsvSatDataObj[GsvObjIndex].g_dSatId = SafeConvertToDouble(nmeaWordsArray[nGsvRefCount_1based * 4]);
                                 GsvSatDataObj[GsvObjIndex].g_dElevation = SafeConvertToDouble(nmeaWordsArray[nGsvRefCount_1based * 4 + 1]);
