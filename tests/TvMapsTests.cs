@@ -121,9 +121,11 @@ namespace Tests
         {
             var maps = new ZalneRiaMaps();
             maps.Show();
-            Ui.Script(Ui.On<Options>(o => { Ui.Get<NumericUpDown>(o, "nudRefreshTime").Value = 20; Ui.Get<CheckBox>(o, "chk_isnavigate").Checked = true; Ui.Click(o, "btnOK"); }));
+            bool buttonsInside = false;
+            Ui.Script(Ui.On<Options>(o => { buttonsInside = o.ClientRectangle.Contains(Ui.Get<Button>(o, "btnOK").Bounds) && o.ClientRectangle.Contains(Ui.Get<Button>(o, "btnCancel").Bounds); Ui.Get<NumericUpDown>(o, "nudRefreshTime").Value = 20; Ui.Get<CheckBox>(o, "chk_isnavigate").Checked = true; Ui.Click(o, "btnOK"); }));
             Message m = new Message();
             Ui.Call(maps, "ProcessCmdKey", m, Keys.Control | Keys.O);
+            Assert.True(buttonsInside);
             Assert.Equal(20000, Ui.Get<int>(maps, "interval"));
             Assert.True(Ui.Get<bool>(maps, "isNavigationMode"));
 
