@@ -3,7 +3,7 @@
 set -e
 cd "$(dirname "$0")"
 need=""
-for p in mono-devel:mono xvfb:xvfb-run xauth:xauth socat:socat gcc:gcc xdotool:xdotool; do
+for p in mono-devel:mono xvfb:xvfb-run xauth:xauth socat:socat gcc:gcc xdotool:xdotool openbox:openbox; do
   command -v "${p#*:}" >/dev/null || need="$need ${p%%:*}"
 done
 if [ -n "$need" ]; then

@@ -123,12 +123,14 @@ namespace Tests
         [Fact]
         public void WindowSizeMessageRestoresTheMinimizedWindow()
         {
+            using (new WindowManager())
             using (var main = new TvGpsApp.TvGpsApp())
             {
                 main.Show();
                 main.WindowState = FormWindowState.Minimized;
+                Assert.True(Receiver.Pump(() => main.WindowState == FormWindowState.Minimized));
                 Ui.Call(main, "WndProc", Message.Create(main.Handle, 0x0400 + 2, IntPtr.Zero, IntPtr.Zero));
-                Assert.Equal(FormWindowState.Normal, main.WindowState);
+                Assert.True(Receiver.Pump(() => main.WindowState == FormWindowState.Normal));
             }
         }
     }

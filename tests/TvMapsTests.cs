@@ -194,9 +194,13 @@ namespace Tests
                 Send(maps, WM_TRACKINGSTATECHANGE, 1);
                 Assert.Equal("", Label(maps, "TrackingState").Text);
 
-                maps.WindowState = FormWindowState.Minimized;
-                Send(maps, WM_WINDOWSIZE, 0);
-                Assert.Equal(FormWindowState.Normal, maps.WindowState);
+                using (new WindowManager())
+                {
+                    maps.WindowState = FormWindowState.Minimized;
+                    Assert.True(Receiver.Pump(() => maps.WindowState == FormWindowState.Minimized));
+                    Send(maps, WM_WINDOWSIZE, 0);
+                    Assert.True(Receiver.Pump(() => maps.WindowState == FormWindowState.Normal));
+                }
                 maps.Close();
             }
         }
@@ -222,8 +226,11 @@ namespace Tests
             }
             finally
             {
+                // ZalneRia GPS is the map program's child; it is ended by its own process id.
+                var child = Process.Start(new ProcessStartInfo("pgrep", "-P " + maps.Id + " -f TvGpsApp.exe") { UseShellExecute = false, RedirectStandardOutput = true });
+                string gps = child.StandardOutput.ReadToEnd().Trim();
                 maps.Kill();
-                Process.Start("pkill", "-f TvGpsApp.exe").WaitForExit();
+                if (gps != "") Process.GetProcessById(int.Parse(gps)).Kill();
             }
         }
     }
