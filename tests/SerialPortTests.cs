@@ -39,28 +39,6 @@ namespace Tests
         }
     }
 
-    /// <summary>
-    /// A window manager (openbox) on the test display while it lives: under Xvfb alone a window
-    /// never gets minimized.
-    /// </summary>
-    public sealed class WindowManager : IDisposable
-    {
-        readonly Process openbox;
-
-        public WindowManager()
-        {
-            string ready = Path.Combine(Path.GetTempPath(), "wm" + Guid.NewGuid().ToString("N"));
-            openbox = Process.Start(new ProcessStartInfo("openbox", "--startup \"touch " + ready + "\"") { UseShellExecute = false });
-            for (int i = 0; i < 100 && !File.Exists(ready); i++) Thread.Sleep(50);
-        }
-
-        public void Dispose()
-        {
-            openbox.Kill();
-            openbox.WaitForExit();
-        }
-    }
-
     public class SerialPortTests
     {
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -144,6 +145,28 @@ namespace Tests
         public static string GpseValue(string key)
         {
             return File.ReadAllLines(GPSESvr.CGPSEnablerClass.SettingsPath).Last(l => l.StartsWith(key + "=")).Substring(key.Length + 1);
+        }
+    }
+
+    /// <summary>
+    /// A window manager (openbox) on the test display while it lives: under Xvfb alone a window
+    /// never gets minimized.
+    /// </summary>
+    public sealed class WindowManager : IDisposable
+    {
+        readonly Process openbox;
+
+        public WindowManager()
+        {
+            string ready = Path.Combine(Path.GetTempPath(), "wm" + Guid.NewGuid().ToString("N"));
+            openbox = Process.Start(new ProcessStartInfo("openbox", "--startup \"touch " + ready + "\"") { UseShellExecute = false });
+            for (int i = 0; i < 100 && !File.Exists(ready); i++) System.Threading.Thread.Sleep(50);
+        }
+
+        public void Dispose()
+        {
+            openbox.Kill();
+            openbox.WaitForExit();
         }
     }
 }
