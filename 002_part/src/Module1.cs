@@ -135,8 +135,7 @@ internal class Module1 {
             path = string.Concat(path, "\\WMCoreAPI.dll");
             return System.Reflection.Assembly.LoadFile(path, System.Reflection.Assembly.GetExecutingAssembly().Evidence);
         }
-        // Any other assembly name throws instead of returning null, so an unrelated failed lookup
-        // surfaces as this exception.
-        throw new System.Exception(string.Concat(string.Concat("Assemble", nameParts[0]), " not found"));
+        // Any other assembly name is left to the runtime's own lookup.
+        return null;
     }
 }
