@@ -107,6 +107,7 @@ namespace Tests
                 string map = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "GPSEnabler", "map.htm");
                 Assert.Contains("map.setCenter(new GLatLng(48.1173", File.ReadAllText(map));
                 Assert.Contains(",11.51666", File.ReadAllText(map));
+                Assert.Contains("<META HTTP-EQUIV=\"Refresh\" CONTENT=\"62\">", File.ReadAllText(map));
 
                 string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
                 Directory.CreateDirectory(dir);

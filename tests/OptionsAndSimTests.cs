@@ -51,6 +51,23 @@ namespace Tests
         }
 
         [Fact]
+        public void StoredValuesOutOfRangeOrMissingKeepTheOtherOptions()
+        {
+            Ui.Gpse("AdapterType=3");
+            var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\Evritra\\GpsEnabler", true);
+            key.SetValue("FixInterval", 0);
+            key.SetValue("UnitsOfSpeed", "knots");
+            key.DeleteValue("DownloadIntervalTime");
+            var dlg = new OptionDialog(false);
+            Ui.Get<CheckBox>(dlg, "checkBoxDownloadXtraData").Checked = true;
+            Ui.Click(dlg, "bt_ok");
+            Assert.Equal(1, Ui.GpsKey().GetValue("FixInterval"));
+            Assert.Equal("knots", Ui.GpsKey().GetValue("UnitsOfSpeed"));
+            Assert.Equal("true", Ui.GpsKey().GetValue("ShowWarning"));
+            Assert.Contains("XtraInterval=72", File.ReadAllText(ModemState));
+        }
+
+        [Fact]
         public void ATypedFixIntervalOutOfRangeRevertsWithItsWarning()
         {
             Ui.Gpse();

@@ -34,6 +34,9 @@ namespace Tests
                 Ui.Click(config, "Conf_Cancel_Button");
                 Assert.True(main.Configuration_Menu.Enabled);
                 Assert.Null(Ui.Open(f => f is Configuration_Window));
+                main.Configuration_Menu.Enabled = false;
+                Ui.Click(new Configuration_Window(main), "Conf_Ok_Button");
+                Assert.True(main.Configuration_Menu.Enabled);
 
                 main.Application_Menu.PerformClick();
                 var apps = (Application_Window)Ui.Open(f => f is Application_Window);
@@ -50,25 +53,29 @@ namespace Tests
             using (var main = new TvGpsApp.TvGpsApp())
             {
                 main.Show();
-                var add = new New_Application_Dialog(main);
-                add.App_New_Name_TextBox.Text = "Tracker";
-                // The browse button's file dialog picks an existing .exe.
+                var apps = new Application_Window(main);
+                apps.Show();
+                // Add opens the dialog; its browse button's file dialog picks an existing .exe.
                 string exe = Path.Combine(Path.GetTempPath(), "tracker.exe");
                 File.WriteAllText(exe, "");
-                Ui.Script(new Ui.Step
-                {
-                    Find = () => Ui.Open(f => f.GetType().Name == "DialogForm"),
-                    Act = f => { object dialog = Ui.Get<object>(f, "owner"); Ui.Get<ComboBox>(dialog, "fileNameComboBox").Text = exe; Ui.Click(dialog, "openSaveButton"); }
-                });
-                Ui.Click(add, "App_New_Path_Button");
-                Assert.Equal(exe, add.App_New_Path_TextBox.Text);
-                Ui.Click(add, "App_New_OK_Button");
+                string picked = null;
+                bool addBackOnSave = false;
+                Ui.Script(
+                    Ui.On<New_Application_Dialog>(d => { d.App_New_Name_TextBox.Text = "Tracker"; Ui.Click(d, "App_New_Path_Button"); picked = d.App_New_Path_TextBox.Text; Ui.Click(d, "App_New_OK_Button"); addBackOnSave = apps.App_Add_Button.Enabled; }),
+                    new Ui.Step
+                    {
+                        Find = () => Ui.Open(f => f.GetType().Name == "DialogForm"),
+                        Act = f => { object dialog = Ui.Get<object>(f, "owner"); Ui.Get<ComboBox>(dialog, "fileNameComboBox").Text = exe; Ui.Click(dialog, "openSaveButton"); }
+                    });
+                Ui.Click(apps, "App_Add_Button");
+                Assert.Equal(exe, picked);
+                Assert.True(addBackOnSave);
                 Assert.Equal(exe, Ui.GpsKey("Tracker").GetValue("Path"));
                 Assert.Equal(0, Ui.GpsKey("Tracker").GetValue("IsDefApp"));
                 Assert.Contains("Tracker", main.GPSApp_ComboBox.Items.Cast<string>());
 
                 // The same name asks to overwrite.
-                add = new New_Application_Dialog(main);
+                var add = new New_Application_Dialog(main, apps);
                 add.App_New_Name_TextBox.Text = "tracker";
                 add.App_New_Path_TextBox.Text = "/opt/tracker2.exe";
                 Ui.Script(Ui.Box(DialogResult.Yes));
@@ -76,21 +83,33 @@ namespace Tests
                 Assert.StartsWith("An application with the same name", Ui.LastMessage);
                 Assert.Equal("/opt/tracker2.exe", Ui.GpsKey("Tracker").GetValue("Path"));
 
-                var edit = new Edit_Application_Dialog(main) { g_strEdit_SelectedAppName = "tracker" };
-                edit.App_Edit_Name_TextBox.Text = "Logger";
-                edit.App_Edit_Path_TextBox.Text = "/opt/logger.exe";
-                Ui.Click(edit, "App_Edit_OK_Button");
+                apps.Application_ListBox.SelectedItem = "Tracker";
+                bool editBackOnSave = false;
+                Ui.Script(Ui.On<Edit_Application_Dialog>(d => { d.App_Edit_Name_TextBox.Text = "Logger"; d.App_Edit_Path_TextBox.Text = "/opt/logger.exe"; Ui.Click(d, "App_Edit_OK_Button"); editBackOnSave = apps.App_Edit_Button.Enabled; }));
+                Ui.Click(apps, "App_Edit_Button");
+                Assert.True(editBackOnSave);
                 Assert.Null(Ui.GpsKey("Tracker"));
                 Assert.Equal("/opt/logger.exe", Ui.GpsKey("Logger").GetValue("Path"));
+                apps.Close();
 
-                var apps = new Application_Window(main);
+                apps = new Application_Window(main);
                 apps.Show();
                 apps.Application_ListBox.SelectedItem = "Logger";
                 Ui.Click(apps, "Set_Default_Button");
+                main.Application_Menu.Enabled = false;
                 Ui.Click(apps, "App_Ok_Button");
+                Assert.True(main.Application_Menu.Enabled);
                 Assert.Equal(new object[] { "Logger", "/opt/logger.exe" }, Ui.StoredGpsValues("Default_App_Name", "Default_App_Path"));
                 Assert.Equal(1, Ui.GpsKey("Logger").GetValue("IsDefApp"));
                 Assert.Equal("Logger", main.GPSApp_ComboBox.SelectedItem);
+
+                // Set Default with no selection keeps the default.
+                apps = new Application_Window(main);
+                apps.Show();
+                Ui.Script(Ui.Box());
+                Ui.Click(apps, "Set_Default_Button");
+                Ui.Click(apps, "App_Ok_Button");
+                Assert.Equal(1, Ui.GpsKey("Logger").GetValue("IsDefApp"));
 
                 apps = new Application_Window(main);
                 apps.Show();
@@ -119,7 +138,8 @@ namespace Tests
         [InlineData("A", "/opt/a.txt", "Please enter a valid application path ending in .exe.")]
         public void AnInvalidNewApplicationIsWarnedAndNotSaved(string name, string path, string warning)
         {
-            var add = new New_Application_Dialog(new TvGpsApp.TvGpsApp());
+            var main = new TvGpsApp.TvGpsApp();
+            var add = new New_Application_Dialog(main, new Application_Window(main));
             add.App_New_Name_TextBox.Text = name;
             add.App_New_Path_TextBox.Text = path;
             Ui.Script(Ui.Box());

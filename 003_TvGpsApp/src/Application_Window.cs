@@ -188,8 +188,7 @@ namespace TvGpsApp
 
             InitializeAppWndResourceStrings();
 
-            // This separate instance supplies the logging state, Application_Menu and the registry
-            // deletion.
+            // This separate instance supplies the logging state and the registry deletion.
             oMainObj = new TvGpsApp(); // Created Object to Invoke GpsLoggingEnabled
             g_bLogging = oMainObj.IsGpsLoggingEnabled(); // Retrieves logging state
 
@@ -454,8 +453,8 @@ namespace TvGpsApp
                     App_Edit_Button.Enabled = true;
                     App_Edit_Button.BackColor = Color.Black;
                     App_Edit_Button.ForeColor = Color.White;
-                    RegKey.Close();
                 }
+                RegKey.Close();
             }
             catch (Exception exc)
             {
@@ -541,11 +540,13 @@ namespace TvGpsApp
                 RegistryKey RegKey1 = Registry.CurrentUser.OpenSubKey("Software\\Evritra\\GpsEnabler\\" + TvGpsApp.g_strDefaultAppName, true);
                 RegKey1.SetValue("IsDefApp", 1);
 
-                // Without a previous default there is no application key to clear.
-                if (strTempValue != "")
+                // Without a previous default, or when it is the one just committed, there is no
+                // application key to clear.
+                if (strTempValue != "" && string.Compare(strTempValue, TvGpsApp.g_strDefaultAppName, true) != 0)
                 {
                     RegistryKey RegKey2 = Registry.CurrentUser.OpenSubKey("Software\\Evritra\\GpsEnabler\\" + strTempValue, true);
                     RegKey2.SetValue("IsDefApp", 0);
+                    RegKey2.Close();
                 }
                 RegKey.Close();
                 RegKey1.Close();
@@ -634,9 +635,7 @@ namespace TvGpsApp
                     // The caller's application list is refreshed after the registry holds the new
                     // default, so it reads the committed values.
                     this.oMainTmpObj.InitializeGPSAppList();
-                    // oMainObj is the instance created in the constructor, not the one passed in
-                    // by the caller.
-                    this.oMainObj.Application_Menu.Enabled = true;
+                    this.oMainTmpObj.Application_Menu.Enabled = true;
                 }
                 g_bIsAppWndCancelBtnClicked = false;
                 this.Close();
@@ -660,7 +659,7 @@ namespace TvGpsApp
                 // The flag lets the caller tell Cancel from OK after the window closes. Escape
                 // closes the window through KeyPress without touching it.
                 g_bIsAppWndCancelBtnClicked = true;
-                this.oMainObj.Application_Menu.Enabled = true;
+                this.oMainTmpObj.Application_Menu.Enabled = true;
                 this.Close();
             }
             catch (Exception exc)
@@ -688,16 +687,18 @@ namespace TvGpsApp
                 this.Set_Default_Button.Enabled = false; this.Set_Default_Button.BackColor = System.Drawing.Color.DimGray; this.Set_Default_Button.ForeColor = System.Drawing.Color.Gray;
 
                 // The add dialog receives the caller's instance, not oMainObj.
-                New_Application_Dialog oNewAppDialog = new New_Application_Dialog(oMainTmpObj);
+                New_Application_Dialog oNewAppDialog = new New_Application_Dialog(oMainTmpObj, this);
                 oNewAppDialog.Owner = this.Owner;
+
+                oNewAppDialog.StartPosition = FormStartPosition.Manual;
+                oNewAppDialog.Location = this.Location;
+                oNewAppDialog.TopLevel = true;
+                oNewAppDialog.ActiveControl = oNewAppDialog.App_New_Name_TextBox;
 
                 // ShowDialog blocks, so the reset below runs only after the new-application dialog
                 // has closed.
                 oNewAppDialog.ShowDialog();
                 App_New_Edit_Dialog_OnClose();
-                oNewAppDialog.Location = this.Location;
-                oNewAppDialog.TopLevel = true;
-                oNewAppDialog.App_New_Name_TextBox.Focus();
             }
             catch (Exception exc)
             {
@@ -771,18 +772,19 @@ namespace TvGpsApp
                     this.Set_Default_Button.Enabled = false; this.Set_Default_Button.BackColor = System.Drawing.Color.DimGray; this.Set_Default_Button.ForeColor = System.Drawing.Color.Gray;
                     // The dialog is kept in a field because PopulateEditAppInfo fills its text
                     // boxes. It must be created before that call.
-                    oEditWindow = new Edit_Application_Dialog(oMainTmpObj);
+                    oEditWindow = new Edit_Application_Dialog(oMainTmpObj, this);
                     oEditWindow.Owner = this.Owner;
 
                     // Display the Name and Path of the Application
                     this.PopulateEditAppInfo();
+                    oEditWindow.StartPosition = FormStartPosition.Manual;
+                    oEditWindow.Location = this.Location;
+                    oEditWindow.TopMost = true;
+                    oEditWindow.ActiveControl = oEditWindow.App_Edit_Name_TextBox;
                     // ShowDialog blocks until the dialog closes, so the list reload below sees any
                     // changes the dialog made.
                     oEditWindow.ShowDialog();
                     App_New_Edit_Dialog_OnClose();
-                    oEditWindow.Location = this.Location;
-                    oEditWindow.TopMost = true;
-                    oEditWindow.App_Edit_Name_TextBox.Focus();
                 }
             }
             catch (Exception exc)

@@ -75,11 +75,11 @@ namespace TvGpsApp {
 		private TvGpsApp oMainObj;
 		#endregion
 
-		public Configuration_Window() {
+		public Configuration_Window(TvGpsApp refTvApp) {
 			InitializeComponent();
 
 			// assign
-			this.oMainObj = new TvGpsApp();
+			this.oMainObj = refTvApp;
 
 			// events
 			this.Conf_Ok_Button.Click += new EventHandler(Conf_Ok_Button_Click);

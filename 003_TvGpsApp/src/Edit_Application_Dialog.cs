@@ -42,7 +42,7 @@ namespace TvGpsApp
 			InitializeComponent();
 		}
 
-		public Edit_Application_Dialog(TvGpsApp refTvApp)
+		public Edit_Application_Dialog(TvGpsApp refTvApp, Application_Window refAppWindow)
 		{
 			// This is the caller's instance. After a save its application list is reloaded so the
 			// edit shows up there.
@@ -53,7 +53,7 @@ namespace TvGpsApp
 
 			// assign 
 			oMainObj = new TvGpsApp();
-			oApp_Window = new Application_Window();
+			oApp_Window = refAppWindow;
 			g_strEdit_SelectedAppName = "";
 
 			// events

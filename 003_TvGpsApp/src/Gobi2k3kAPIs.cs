@@ -179,10 +179,7 @@ namespace TvGpsApp
             {
                 return Gobi2kAPIs.SetXTRANetwork(preference);
             } else if( bWWANType == 6) { //Gobi4K new for device id 6
-                // On type 6 this branch reads the preference instead of setting it. The call is by
-                // ref, but the caller's argument is passed by value, so any value written back is
-                // lost.
-                return Gobi4kAPIs.GetXTRANetwork(ref preference);
+                return Gobi4kAPIs.SetXTRANetwork(preference);
             } else {
                 return Gobi3kAPIs.SetXTRANetwork(preference);
             }

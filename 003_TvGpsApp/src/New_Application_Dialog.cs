@@ -46,7 +46,7 @@ namespace TvGpsApp
 		private System.Windows.Forms.Label App_New_Name_Label;
 
 		/// <summary>
-		/// Application window whose Add button is re-enabled after saving.
+		/// The Application window that opened this dialog; its Add button is re-enabled after saving.
 		/// </summary>
 		private Application_Window oApp_Window;
 		
@@ -70,7 +70,7 @@ namespace TvGpsApp
 			InitializeComponent();
 		}
 		
-		public New_Application_Dialog(TvGpsApp refTvApp)
+		public New_Application_Dialog(TvGpsApp refTvApp, Application_Window refAppWindow)
 		{
             // The caller's object is kept for the list refresh, while registry writes and the file
             // picker go through the separate instance created below.
@@ -78,7 +78,7 @@ namespace TvGpsApp
             InitializeComponent();
             InitializeNewAppWndResourceStrings();        
             oMainObj = new TvGpsApp();
-            oApp_Window = new Application_Window();
+            oApp_Window = refAppWindow;
             App_New_Path_Button.Click += new System.EventHandler(App_New_Path_Button_Click);
             App_New_Cancel_Button.Click += new System.EventHandler(App_New_Cancel_Button_Click);
             App_New_OK_Button.Click += new System.EventHandler(App_New_OK_Button_Click);
@@ -220,8 +220,7 @@ namespace TvGpsApp
 					MessageBox.Show(g_strNewApp_EnterValidPath,g_strTvtGps,MessageBoxButtons.OK,MessageBoxIcon.Warning);
 					return;
 				}
-				// Answering No writes nothing, yet the code still falls through to refresh the
-				// list and close the dialog.
+				// Answering No writes nothing and leaves the dialog open for another name.
 				if(bSameNameAppExist == true)
 				{
 					DialogResult dlgResult = DialogResult.None;
@@ -257,6 +256,8 @@ namespace TvGpsApp
 							oMainObj.AddApplicationInfoToRegistry(App_New_Name_TextBox.Text,App_New_Path_TextBox.Text,false);
 						}
 					}
+					else
+						return;
 				}
 				else
 				{

@@ -85,14 +85,13 @@ namespace TvGpsApp
 		{
             try
             {
-                // Every read below assumes this key and its UnitsOfSpeed, FixInterval and
-                // ShowWarning values exist; if any is missing, the empty catch ends setup and
-                // leaves the remaining controls at their designer defaults.
-                registry = Registry.CurrentUser.OpenSubKey("Software\\Evritra\\GpsEnabler", RegistryKeyPermissionCheck.ReadWriteSubTree, System.Security.AccessControl.RegistryRights.FullControl);
+                // The key is created when missing, and a missing UnitsOfSpeed, FixInterval or
+                // ShowWarning value reads as empty, leaving its control unset.
+                registry = Registry.CurrentUser.CreateSubKey("Software\\Evritra\\GpsEnabler", RegistryKeyPermissionCheck.ReadWriteSubTree);
 			
-                unitsofspeed = registry.GetValue("UnitsOfSpeed").ToString();
+                unitsofspeed = Convert.ToString(registry.GetValue("UnitsOfSpeed"));
 
-                int.TryParse(registry.GetValue("FixInterval").ToString(), out fixinterval);
+                int.TryParse(Convert.ToString(registry.GetValue("FixInterval")), out fixinterval);
 
                 // Get A-GPS status
                 if (registry.GetValue("A-GPS") != null)
@@ -175,9 +174,8 @@ namespace TvGpsApp
                 }
 
                 // The designer limits the control to 1..60; a stored FixInterval outside that
-                // range makes this assignment throw, which the empty catch swallows, skipping the
-                // speed and warning setup.
-                ud_interval.Value = fixinterval;
+                // range shows as the nearest limit.
+                ud_interval.Value = Math.Min(Math.Max(fixinterval, ud_interval.Minimum), ud_interval.Maximum);
             
                 // Index order must match the combo items and the strings written back in
                 // bt_ok_Click; an unknown stored unit leaves no selection.
@@ -194,7 +192,7 @@ namespace TvGpsApp
                         break;
                 }
 
-                if (registry.GetValue("ShowWarning").ToString().ToLower() == "true")
+                if (Convert.ToString(registry.GetValue("ShowWarning")).ToLower() == "true")
                 {
                     checkShowWarning.Checked = true;
                 }
@@ -233,10 +231,10 @@ namespace TvGpsApp
                     if (retVal != 0) Logger.LogMessageDebug("TvGpsApp::Fail to call SetPortAutomaticTracking(" + retVal + "), FILE: OptionDialog.cs FUNCTION: bt_ok_Click"); 
                 }
 
-                // The 72 default does not survive: int.TryParse writes 0 on failure, and a missing
-                // value throws before the parse.
+                // A missing or non-numeric value gives the 72-hour default.
                 int interval = 72;
-                int.TryParse(registry.GetValue("DownloadIntervalTime").ToString(), out interval);
+                if (!int.TryParse(Convert.ToString(registry.GetValue("DownloadIntervalTime")), out interval))
+                    interval = 72;
                 
                 //Gobi has XTRA storage on module
                 if (checkBoxDownloadXtraData.Checked)
@@ -313,6 +311,7 @@ namespace TvGpsApp
 
 		private void bt_cancel_Click(object sender, System.EventArgs e)
 		{
+			registry.Close();
 			this.Close();
 		}
 
@@ -320,6 +319,7 @@ namespace TvGpsApp
 		{
             detail = new ExtraDetail(true);
 			detail.ShowDialog();	
+			detail.Dispose();
 		}
 
         /// <summary>

@@ -500,8 +500,9 @@ namespace TvGpsApp
 
         /// <summary>
         /// Tests a latitude/longitude box for each country in order, and the last matching box
-        /// wins. Boxes overlap, so order matters. For example, a point at latitude 45, longitude
-        /// 135 matches both box 2 and box 9, and 9 wins because it is tested later.
+        /// wins, except that box 9 does not take a point from box 2, nor box 5 from box 4. Boxes
+        /// overlap, so order matters. For example, a point at latitude 45, longitude 130 matches
+        /// both box 2 and box 9, and 2 is kept.
         /// </summary>
         private void GetCountryFromLatLong(double dLat, double dLong, out int nCountryID)
         {
@@ -540,7 +541,7 @@ namespace TvGpsApp
                         iCountryID = 4;
                     }
                 }
-                if ((42.5 <= dLat) && (dLat <= 51.2))
+                if ((42.5 <= dLat) && (dLat <= 51.2) && (iCountryID != 4))
                 {
                     if ((-4.96 <= dLong) && (dLong <= 8.04))
                     {
@@ -568,7 +569,7 @@ namespace TvGpsApp
                         iCountryID = 8;
                     }
                 }
-                if ((21.45 <= dLat) && (dLat <= 48.42))
+                if ((21.45 <= dLat) && (dLat <= 48.42) && (iCountryID != 2))
                 {
                     if ((74.0 <= dLong) && (dLong <= 132.53))
                     {

@@ -307,6 +307,7 @@ namespace TvGpsApp
                                                                      MessageBoxButtons.OK,
                                                                      MessageBoxIcon.Information);
                                 // Returns "user cancelled" without opening the unblock window.
+                                if (regkey != null) regkey.Close();
                                 return 2;
                             }
                             SimUnblock_Window objSimUnblock_Window = new SimUnblock_Window();
@@ -328,6 +329,7 @@ namespace TvGpsApp
                             objSimUnblock_Window.txtPIN.Text = "";
                             objSimUnblock_Window.txtPUK.Text = "";
                             objSimUnblock_Window.txtConfirmPIN.Text = "";
+                            objSimUnblock_Window.Dispose();
                         }
                         else if (0 == isSimLocked)
                         {
@@ -340,10 +342,11 @@ namespace TvGpsApp
                                 Unlock_Status_Label_Value.ForeColor = Color.White;
                                 Unlock_Status_Label_Value.Text = g_strSimChk_Label_SimLocked;
                                 PinRetriesLeft_TextBox.Text = Convert.ToString(g_nRetriesCountLeft);
-                                // Blocks until Close or Escape ends the dialog.
-                                this.ShowDialog();
+                                this.StartPosition = FormStartPosition.Manual;
                                 this.Location = showlocation;
                                 this.TopMost = true;
+                                // Blocks until Close or Escape ends the dialog.
+                                this.ShowDialog();
                                 // Set after the prompt returns, whether or not the unlock
                                 // succeeded.
                                 resultCode = 1;
@@ -363,6 +366,7 @@ namespace TvGpsApp
                  resultCode = 9;//error   
             }
 
+            if (regkey != null) regkey.Close();
             return resultCode;
         }
 

@@ -260,7 +260,7 @@ namespace TvGpsApp
 
         private void Configuration_Menu_Click(object sender, EventArgs e)
         {
-            ShowMenuWindow(Configuration_Menu, new Configuration_Window());
+            ShowMenuWindow(Configuration_Menu, new Configuration_Window(this));
         }
 
         /// <summary>

@@ -85,7 +85,7 @@ namespace TvGpsApp
 				sb.Append("\r\n");
 				sb.Append("\"http://www.w3.org/TR/xhtml1/DTD/xhtml1-strict.dtd\">");
 				sb.Append("\r\n");
-				sb.Append("<META HTTP-EQUIV=\"Refresh\" CONTENT=\"62>");
+				sb.Append("<META HTTP-EQUIV=\"Refresh\" CONTENT=\"62\">");
 				sb.Append("\r\n");
 				sb.Append("<html xmlns=\"http://www.w3.org/1999/xhtml\">");
 				sb.Append("\r\n");
