@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using TvMaps;
@@ -75,16 +76,37 @@ namespace Tests
             maps.Close();
         }
 
+        /// <summary>The event system calls from a thread of its own; the notice hides when its timer elapses.</summary>
         [Fact]
-        public void SensNoticesShowTheNetworkState()
+        public void SensNoticesShowTheNetworkStateUntilTheirTimerHidesIt()
         {
             var maps = new ZalneRiaMaps();
             maps.Show();
-            maps.ConnectionLost("lan", 1);
-            Assert.Equal("Network disconnected. The map cannot be updated.", Label(maps, "NetworkStatus").Text);
-            var info = new SensEvents.SENS_QOCINFO();
-            maps.ConnectionMade("lan", 1, ref info);
-            Assert.Equal("Network connected.", Label(maps, "NetworkStatus").Text);
+            Control.CheckForIllegalCrossThreadCalls = true;
+            try
+            {
+                Exception error = null;
+                Action<Action> fromSens = sens =>
+                {
+                    var thread = new System.Threading.Thread(() => { try { sens(); } catch (Exception e) { error = e; } });
+                    thread.Start();
+                    Assert.True(Receiver.Pump(() => !thread.IsAlive));
+                    Assert.Null(error);
+                };
+                fromSens(() => maps.ConnectionLost("lan", 1));
+                Assert.Equal("Network disconnected. The map cannot be updated.", Label(maps, "NetworkStatus").Text);
+                var info = new SensEvents.SENS_QOCINFO();
+                fromSens(() => maps.ConnectionMade("lan", 1, ref info));
+                Assert.Equal("Network connected.", Label(maps, "NetworkStatus").Text);
+                var notice = Ui.Get<System.Timers.Timer>(maps, "UpdateStatusRefresh");
+                Assert.True(Label(maps, "NetworkStatus").Visible && notice.Enabled);
+                notice.Interval = 100;
+                Assert.True(Receiver.Pump(() => !Label(maps, "NetworkStatus").Visible && !notice.Enabled));
+            }
+            finally
+            {
+                Control.CheckForIllegalCrossThreadCalls = false;
+            }
             maps.Close();
         }
 
@@ -138,6 +160,9 @@ namespace Tests
 
             maps.Location = new System.Drawing.Point(150, 120);
             maps.Size = new System.Drawing.Size(640, 420);
+            // A title-bar double-click: SC_MAXIMIZE with flag bits.
+            Send(maps, WM_SYSCOMMAND, 0xF032);
+            Assert.Equal(new[] { 150, 120, 640, 420 }, new[] { "lastX", "lastY", "lastWidth", "lastHeight" }.Select(f => Ui.Get<int>(maps, f)));
             maps.Close();
             Assert.Equal("20", MapsKey().GetValue("RefreshTime"));
             Assert.Equal("True", MapsKey().GetValue("IsNavigationMode"));

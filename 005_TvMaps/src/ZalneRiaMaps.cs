@@ -321,7 +321,9 @@ namespace TvMaps
         {
             // The network-notice timer runs for 30 s and is only enabled while a notice is shown.
             // It hides the notice once and turns itself off.
+            // It raises Elapsed on this window's thread.
             UpdateStatusRefresh.Interval = 30 * 1000; //30s
+            UpdateStatusRefresh.SynchronizingObject = this;
             UpdateStatusRefresh.Elapsed += new ElapsedEventHandler(UpdateStatusRefresh_Elapsed);
 
             if (!Program.PingInternet())
@@ -1003,6 +1005,7 @@ namespace TvMaps
                     }
                 }
             }
+            optionFrm.Dispose();
         }
         /// <summary>
         /// One window procedure serves power events, private messages (WM_USER+2, +4, +6, +8 and
@@ -1147,11 +1150,12 @@ namespace TvMaps
                 // SC_MINIMIZE and SC_MAXIMIZE arrive before the state changes. The normal-state
                 // bounds are captured while the window is still Normal, because
                 // SaveParametersToRegistry writes lastX/lastY/lastWidth/lastHeight whenever the
-                // window is not Normal. The comparison uses the raw wParam, so a value with the
-                // low flag bits set falls through without capture.
+                // window is not Normal. A system command's four low bits are flags, such as those
+                // of a title-bar double-click, and are dropped before the comparison.
                 case WM_SYSCOMMAND:
                     {
                         int cmd = m.WParam.ToInt32();
+                        if (cmd >= SC_SIZE) cmd &= 0xFFF0;
                         switch (cmd)
                         {
 
@@ -1541,6 +1545,7 @@ namespace TvMaps
             //if security is high, application can't be executed
             int iHighSec;
             int.TryParse(regKeyIE.GetValue("CurrentLevel").ToString(), out iHighSec);
+            regKeyIE.Close();
 
             if (iHighSec == 0x00012000)
             {
@@ -1577,19 +1582,23 @@ namespace TvMaps
 
         /// <summary>
         /// This is called from the event system, like ConnectionMade. The status notice is shown
-        /// and the timer hides it again after 30 s.
+        /// on this window's thread and the timer hides it again after 30 s.
         /// </summary>
         public void ConnectionLost(string s, uint u)
         {
-            NetworkStatus.Visible = true;
-            NetworkStatus.Text = g_strNetworkDisconnected;
-            UpdateStatusRefresh.Enabled = true;
+            this.Invoke((MethodInvoker)delegate
+            {
+                NetworkStatus.Visible = true;
+                NetworkStatus.Text = g_strNetworkDisconnected;
+                UpdateStatusRefresh.Enabled = true;
+            });
         }
 
         /// <summary>
         /// This is called by the event system, not on the UI thread. It retries the ping up to 15
-        /// times, one second apart, which can block the calling thread for about 15 s. The map is
-        /// loaded only if no page was ever shown.
+        /// times, one second apart, which can block the calling thread for about 15 s. The notice
+        /// and the map are handled on this window's thread; the map is loaded only if no page was
+        /// ever shown.
         /// </summary>
         public void ConnectionMade(string s, uint u, ref SENS_QOCINFO info)
         {
@@ -1599,11 +1608,14 @@ namespace TvMaps
             {
                 if (Program.PingInternet())
                 {
-                    NetworkStatus.Visible = true;
-                    NetworkStatus.Text = g_strNetworkConnected;
-                    UpdateStatusRefresh.Enabled = true;
-                    if (webBrowserMap.Document == null)
-                        LoadMap();
+                    this.Invoke((MethodInvoker)delegate
+                    {
+                        NetworkStatus.Visible = true;
+                        NetworkStatus.Text = g_strNetworkConnected;
+                        UpdateStatusRefresh.Enabled = true;
+                        if (webBrowserMap.Document == null)
+                            LoadMap();
+                    });
                     return;
                 }
                 Thread.Sleep(1000);
