@@ -60,6 +60,18 @@ namespace Tests
         }
 
         [Fact]
+        public void BarViewResetRightAfterTheInitialAnimationKeepsTheCallersData()
+        {
+            var view = new GSVBarView();
+            view.DoInitialAnimation();
+            view.ResetBarView();
+            var data = new[] { new GsvData { SatId = 3, SNR = 40, Elevation = 10, Azimuth = 10 } };
+            view.gsvdata = data;
+            Receiver.Pump(() => false, 300);
+            Assert.Same(data, view.gsvdata);
+        }
+
+        [Fact]
         public void ZoomStaysWithinZeroAndMaxByCallKeyAndMouse()
         {
             var view = new SatView { ControllType = GSVControllType.Small, MaxZoomLevel = 2, Size = new Size(200, 200) };

@@ -235,6 +235,7 @@ namespace GSVLib
 
 			SolidBrush brBk = new SolidBrush(this.BackColor);//背景塗りつぶし用GDIオブジェクトを作成
 			g.FillRectangle(brBk, 0, 0, this.Width, this.Height);//全体を(結構)塗りつぶす
+			brBk.Dispose();
 
 			Pen penBorder = new Pen(colLineBorder);//ペンを作る
 			penBorder.Width = widthLineBorder;//太さを設定する
@@ -255,10 +256,11 @@ namespace GSVLib
 				x2, yMin + this.Height * raitoYGraph * raitoYGraph1 - penInner.Width / 2.0f);
 			g.DrawLine(penInner, x1, yMin + this.Height * raitoYGraph * raitoYGraph2 - penInner.Width / 2.0f, 
 				x2, yMin + this.Height * raitoYGraph * raitoYGraph2 - penInner.Width / 2.0f);
+			penInner.Dispose();
 
 			// Returning here when the minimum is not below the maximum, or there are no channels,
 			// keeps the divisions by nMax-nMin and by the channel count from dividing by zero.
-			if (gsvData == null || nNumOfSupportedChannel < 1 || nMin == nMax || nMin > nMax) { return; }//表示するデータが無い場合はここまで
+			if (gsvData == null || nNumOfSupportedChannel < 1 || nMin == nMax || nMin > nMax) { penBorder.Dispose(); return; }//表示するデータが無い場合はここまで
 
 			float widthCell = (x2 - x1) / nNumOfSupportedChannel;//列の幅を算出
 			float widthBar = widthCell * raitoXBar;//バーの幅を算出
@@ -341,6 +343,7 @@ namespace GSVLib
 					brSatId,
 					new RectangleF(x2, yMin + hGraph, this.Right - x2, this.Height * raitoYSatId),
 					strfmt);
+				fontDb.Dispose();
 			}
 
 			//最も外側の線を重ね描き
@@ -354,6 +357,9 @@ namespace GSVLib
 			brActiveSatBar.Dispose();
 			fnFont.Dispose();
 			brSatId.Dispose();
+			fontSatId.Dispose();
+			strfmt.Dispose();
+			penBorder.Dispose();
 		}
 		
 		/// <summary>
@@ -395,9 +401,9 @@ namespace GSVLib
 
 		public void StopAnimation()
 		{
+			timerAnime.Stop();//初期化は時間枠にかかわらずあり。
 			if (nTimeFrame != 0)
 			{
-				timerAnime.Stop();//初期化は時間枠にかかわらずあり。
 				nTimeFrame = 0;
 			}
 			for (int i = 0; i < this.animData.Length; i++)

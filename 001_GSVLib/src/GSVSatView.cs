@@ -454,6 +454,7 @@ namespace GSVLib
             
             // Fill control for background
             g.FillRectangle(brushBackground, 0, 0, Width, Height);
+            brushBackground.Dispose();
 
             float mapWidth = Width;
             float mapHeight = Height;
@@ -473,6 +474,7 @@ namespace GSVLib
                     {
                         SolidBrush brushLoc = new SolidBrush(colLocMarker);
                         g.FillEllipse(brushLoc, locX - fMarkerWidth / 2, locY - fMarkerHeight / 2, fMarkerWidth, fMarkerHeight);
+                        brushLoc.Dispose();
                     }
                 }
                 else if (GSVMappingMode.InCenter == mappingMode)
@@ -562,6 +564,7 @@ namespace GSVLib
                         float locYM = Height * ((locY1 - srcY) / drawHeight);
                         SolidBrush brushLoc = new SolidBrush(colLocMarker);
                         g.FillEllipse(brushLoc, locXM - fMarkerWidth / 2, locYM - fMarkerHeight / 2, fMarkerWidth, fMarkerHeight);
+                        brushLoc.Dispose();
                     }
                 }
             }
@@ -588,6 +591,7 @@ namespace GSVLib
                 // before the compass, so satellites stay fully visible during a fade.
                 SolidBrush brushBlack = new SolidBrush(Color.FromArgb(nAlpha, this.BackColor));
                 g.FillRectangle(brushBlack, 0, 0, Width, Height);
+                brushBlack.Dispose();
             }
 
             if (bShowSatellites)
@@ -698,6 +702,13 @@ namespace GSVLib
                         }
                     }
                     fontFamily.Dispose();
+                    font.Dispose();
+                    format.Dispose();
+                    penSatBorder.Dispose();
+                    brushSat.Dispose();
+                    brushSatActive.Dispose();
+                    brushSatNoSNR.Dispose();
+                    brushSatIDText.Dispose();
                 }
             }
 
@@ -747,6 +758,9 @@ namespace GSVLib
                 g.DrawString(frameRate.ToString("F2"), font, brushText, 0, 0);
 
                 fontFamily.Dispose();
+                font.Dispose();
+                format.Dispose();
+                brushText.Dispose();
             }
 
         }
