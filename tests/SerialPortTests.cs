@@ -47,7 +47,9 @@ namespace Tests
             using (new Receiver(9))
             {
                 var srv = new GPSC.GpsComServer();
+                Assert.False(srv.IsGpsNmeaPortOpen());
                 Assert.True(srv.InitializeSerialPort(1, "COM9", 4800));
+                Assert.True(srv.IsGpsNmeaPortOpen());
                 Assert.True(Receiver.Pump(() => srv.SatFix != null && srv.GsvSatDataObj[6].g_dSatId != 0 && srv.SpeedMph > 0));
                 Assert.Equal("Satellite Fix Obtained", srv.SatFix);
                 Assert.Equal(48.1173, srv.Latitude, 3);
@@ -56,6 +58,7 @@ namespace Tests
                 Assert.Equal(29, srv.GsvSatDataObj[6].g_dSatId);
 
                 Assert.True(srv.DestroySerialPort());
+                Assert.False(srv.IsGpsNmeaPortOpen());
                 Assert.Equal("", srv.SatFix);
                 Assert.Equal(0, srv.Latitude);
                 // The same object opens the port again and converts speed as before.
@@ -63,6 +66,43 @@ namespace Tests
                 Assert.True(Receiver.Pump(() => srv.SpeedMph > 0));
                 Assert.InRange(srv.SpeedMph, 10 * 1.150779 - 0.01, 10.8 * 1.150779 + 0.01);
                 srv.DestroySerialPort();
+            }
+        }
+
+        [Fact]
+        public void ASentenceSplitAcrossTwoReadsIsParsedWhole()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "rx" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var socat = Process.Start(new ProcessStartInfo("socat", "pty,link=" + dir + "/COM8,raw,echo=0 pty,link=" + dir + "/feed,raw,echo=0") { UseShellExecute = false });
+            string oldDir = Environment.CurrentDirectory;
+            var lib = new TvGpsAppLib.TvGpsAppLib();
+            try
+            {
+                for (int i = 0; i < 50 && !File.Exists(Path.Combine(dir, "feed")); i++) Thread.Sleep(100);
+                Environment.CurrentDirectory = dir;
+                Assert.True(lib.InitializeSerialPort(1, "COM8", 4800));
+                using (var feed = new FileStream(Path.Combine(dir, "feed"), FileMode.Open, FileAccess.Write))
+                {
+                    // Each part is read by its own tick (Mono's ReadExisting waits while nothing has arrived).
+                    foreach (string part in new[] { "$GPRMC,123519,A,4807.0380,N,01131.0000,E,02", "2.4,084.4,230394,003.1,W*6A\r\n" })
+                    {
+                        byte[] bytes = System.Text.Encoding.ASCII.GetBytes(part);
+                        feed.Write(bytes, 0, bytes.Length);
+                        feed.Flush();
+                        Thread.Sleep(200);
+                        Assert.True(Receiver.Pump(() => lib.g_GpsaPort.BytesToRead == 0, 3000));
+                    }
+                }
+                Assert.Equal("022.4", lib.g_strSpeedDefault);
+                Assert.Equal("94", lib.g_strYear);
+            }
+            finally
+            {
+                lib.DestroySerialPort();
+                Environment.CurrentDirectory = oldDir;
+                socat.Kill();
+                socat.WaitForExit();
             }
         }
     }

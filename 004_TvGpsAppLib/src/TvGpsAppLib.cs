@@ -82,6 +82,10 @@ namespace TvGpsAppLib
         public int nGsvSatObjCountWithZeroSNR;   // Keeps count of how many Gsv[] objects have a zero value for SignalNotoiseRatio during the current GSV cycle.  Has nothing to do with Satellites Visible.
 
         private Timer GpsComDataRxTimer;
+        /// <summary>
+        /// Text read after the last line end, kept for the next tick to complete.
+        /// </summary>
+        private string g_strPendingData = "";
 
         public TvGpsAppLib()
         {
@@ -139,8 +143,10 @@ namespace TvGpsAppLib
             try
             {
                 // Returns whatever has arrived since the last tick, so a sentence can be split
-                // across two ticks. Each piece is then parsed on its own.
-                strRawSentences = g_GpsaPort.ReadExisting();
+                // across two ticks. Only whole lines are parsed; the rest waits for the next tick.
+                strRawSentences = g_strPendingData + g_GpsaPort.ReadExisting();
+                g_strPendingData = strRawSentences.Substring(strRawSentences.LastIndexOf('\n') + 1);
+                strRawSentences = strRawSentences.Substring(0, strRawSentences.Length - g_strPendingData.Length);
 
                 // Skips ticks with nothing to read and ticks where a parse is flagged as still
                 // running.
@@ -169,6 +175,7 @@ namespace TvGpsAppLib
                 // A fresh array per open, so satellite data from an earlier session does not carry
                 // over.
                 GsvSatDataObj = new GsvSatData[32];
+                g_strPendingData = "";
 
                 // Any adapter id other than 1 or 2 leaves the port name null. The SerialPort
                 // constructor then throws and this returns false.
@@ -479,9 +486,9 @@ namespace TvGpsAppLib
                 if (!string.IsNullOrEmpty(nmeaWordsArray[3]) && !string.IsNullOrEmpty(nmeaWordsArray[4]) && !string.IsNullOrEmpty(nmeaWordsArray[5]) && !string.IsNullOrEmpty(nmeaWordsArray[6]))
                 {
                     // Latitude is ddmm.mmmm (2 degree digits) and longitude is dddmm.mmmm (3
-                    // degree digits), each with 7 minute characters. A shorter field makes
-                    // Substring throw. That is logged, and the method returns false.
-                    if (nmeaWordsArray[3].Length >= 9 || nmeaWordsArray[5].Length >= 10)
+                    // degree digits), each with 7 minute characters. With a shorter field the
+                    // position is skipped and the rest of the sentence is still read.
+                    if (nmeaWordsArray[3].Length >= 9 && nmeaWordsArray[5].Length >= 10)
                     {
                         strLatitude = nmeaWordsArray[3].Substring(0, 2) + "°";
                         strLatitude = strLatitude + nmeaWordsArray[3].Substring(2, 7) + "'";
@@ -685,6 +692,7 @@ namespace TvGpsAppLib
 
                     RegistryKey SubRK = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(strSubKey);
                     object o = SubRK.GetValue("FriendlyName");
+                    SubRK.Close();
 
                     // A subkey without a FriendlyName makes o null, so this throws and the whole
                     // lookup returns false.
@@ -703,6 +711,7 @@ namespace TvGpsAppLib
                         g_strComPortName = "COM" + g_strComPortName;
                     }
                 }
+                RK.Close();
             }
             catch (Exception)
             {
@@ -809,6 +818,8 @@ namespace TvGpsAppLib
             }
             catch (Exception)
             {
+                // No port yet, or none since DestroySerialPort.
+                return false;
             }
 
             return true;
