@@ -85,8 +85,8 @@ namespace TvGpsApp
 		{
             try
             {
-                // The key is created when missing, and a missing UnitsOfSpeed, FixInterval or
-                // ShowWarning value reads as empty, leaving its control unset.
+                // The key is created when missing. A missing UnitsOfSpeed or ShowWarning value
+                // reads as empty and leaves its control unset; a missing FixInterval reads as 0.
                 registry = Registry.CurrentUser.CreateSubKey("Software\\Evritra\\GpsEnabler", RegistryKeyPermissionCheck.ReadWriteSubTree);
 			
                 unitsofspeed = Convert.ToString(registry.GetValue("UnitsOfSpeed"));
