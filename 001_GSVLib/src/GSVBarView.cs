@@ -402,10 +402,7 @@ namespace GSVLib
 		public void StopAnimation()
 		{
 			timerAnime.Stop();//初期化は時間枠にかかわらずあり。
-			if (nTimeFrame != 0)
-			{
-				nTimeFrame = 0;
-			}
+			nTimeFrame = 0;
 			for (int i = 0; i < this.animData.Length; i++)
 			{
 				animData[i].SNR = nMin;//初期化

@@ -320,8 +320,8 @@ namespace TvMaps
         private void ZalneRiaMaps_Load(object sender, System.EventArgs e)
         {
             // The network-notice timer runs for 30 s and is only enabled while a notice is shown.
-            // It hides the notice once and turns itself off.
-            // It raises Elapsed on this window's thread.
+            // It hides the notice once and turns itself off, raising Elapsed on this window's
+            // thread.
             UpdateStatusRefresh.Interval = 30 * 1000; //30s
             UpdateStatusRefresh.SynchronizingObject = this;
             UpdateStatusRefresh.Elapsed += new ElapsedEventHandler(UpdateStatusRefresh_Elapsed);
