@@ -273,7 +273,7 @@ namespace GSVLib
 			FontFamily fnFont = new FontFamily("Tahoma");//フォント
 			// The font follows the smaller of cell width and label-band height. At 350x150 with 12
 			// channels, 26.25*0.67≈17.6 beats 150*0.31*0.57≈26.5.
-			float fsSatId = Math.Min((float)(widthCell * 0.67f), (float)(this.Height * raitoYSatId * 0.57f));//高さ最小値に合わせる
+			float fsSatId = Math.Min(widthCell * 0.67f, this.Height * raitoYSatId * 0.57f);//高さ最小値に合わせる
 			Font fontSatId = new Font(fnFont,
 				fsSatId, FontStyle.Regular, GraphicsUnit.Pixel);
 			StringFormat strfmt = new StringFormat();//文字列整列オブジェクト
@@ -306,7 +306,7 @@ namespace GSVLib
 						// IDs are padded to two digits, so 5 is shown as "05".
 						g.DrawString(data.SatId.ToString("D2"), fontSatId,
 							brSatId, //色
-							new RectangleF(x1 + widthCell * nCh, yMax, widthCell, (float)(this.Height * raitoYSatId)),//描画位置設定
+							new RectangleF(x1 + widthCell * nCh, yMax, widthCell, this.Height * raitoYSatId),//描画位置設定
 							strfmt);
 					}
 					// The column index advances only for drawn entries, so a skipped entry does

@@ -571,7 +571,7 @@ namespace GSVLib
             // draw black rectangle for animation
             if (timerAnime.Enabled)
             {
-                int nAlpha = (int)255;
+                int nAlpha = 255;
                 if (nTimeFrame >= 0)
                 {
                     if (animState == GSVSatView.AnimationState.FadeIn)
@@ -612,8 +612,8 @@ namespace GSVLib
                     srcHeight = bmpCompass.Height * (srcWidth / bmpCompass.Width);
                 }
 
-                float Xoffset = (float)(mapWidth - srcWidth) / 2f;
-                float Yoffset = (float)(mapHeight - srcHeight) / 2f;
+                float Xoffset = (mapWidth - srcWidth) / 2f;
+                float Yoffset = (mapHeight - srcHeight) / 2f;
 
                 // Draw the compass of satellites
                 g.DrawImage(
