@@ -18,8 +18,7 @@ namespace TvGpsApp
         private const UInt32 unMaxSatCount = 12;
 
         /// <summary>
-        /// Country IDs returned by GetCountryFromLatLong. These values must match the literal
-        /// numbers assigned there, because that method does not use these constants.
+        /// Country IDs returned by GetCountryFromLatLong.
         /// </summary>
         private const int US = 1;
         private const int JP = 2;
@@ -57,7 +56,7 @@ namespace TvGpsApp
             // Entries start at 0, and 0 is never written as a marker. So a satellite whose azimuth
             // or elevation falls outside every band, such as azimuth 360 or above, a negative
             // value, or elevation above 90, keeps marker 0.
-            int[] numArray = new int[unMaxSatCount];
+            int[] nSatMarkers = new int[unMaxSatCount];
 
             try
             {
@@ -75,19 +74,19 @@ namespace TvGpsApp
                         {
                             if ((0 <= nElevation) && (nElevation <= 22))
                             {
-                                numArray[j] = 4;
+                                nSatMarkers[j] = 4;
                             }
                             if ((22 < nElevation) && (nElevation <= 45))
                             {
-                                numArray[j] = 3;
+                                nSatMarkers[j] = 3;
                             }
                             if ((45 < nElevation) && (nElevation <= 67))
                             {
-                                numArray[j] = 2;
+                                nSatMarkers[j] = 2;
                             }
                             if ((67 < nElevation) && (nElevation <= 90))
                             {
-                                numArray[j] = 1;
+                                nSatMarkers[j] = 1;
                             }
                         }
 
@@ -95,19 +94,19 @@ namespace TvGpsApp
                         {
                             if ((0 <= nElevation) && (nElevation <= 22))
                             {
-                                numArray[j] = 8;
+                                nSatMarkers[j] = 8;
                             }
                             if ((22 < nElevation) && (nElevation <= 45))
                             {
-                                numArray[j] = 7;
+                                nSatMarkers[j] = 7;
                             }
                             if ((45 < nElevation) && (nElevation <= 67))
                             {
-                                numArray[j] = 6;
+                                nSatMarkers[j] = 6;
                             }
                             if ((67 < nElevation) && (nElevation <= 90))
                             {
-                                numArray[j] = 9;
+                                nSatMarkers[j] = 9;
                             }
                         }
 
@@ -115,19 +114,19 @@ namespace TvGpsApp
                         {
                             if ((0 <= nElevation) && (nElevation <= 22))
                             {
-                                numArray[j] = 8;
+                                nSatMarkers[j] = 8;
                             }
                             if ((22 < nElevation) && (nElevation <= 45))
                             {
-                                numArray[j] = 11;
+                                nSatMarkers[j] = 11;
                             }
                             if ((45 < nElevation) && (nElevation <= 67))
                             {
-                                numArray[j] = 10;
+                                nSatMarkers[j] = 10;
                             }
                             if ((67 < nElevation) && (nElevation <= 90))
                             {
-                                numArray[j] = 12;
+                                nSatMarkers[j] = 12;
                             }
                         }
 
@@ -135,19 +134,19 @@ namespace TvGpsApp
                         {
                             if ((0 <= nElevation) && (nElevation <= 22))
                             {
-                                numArray[j] = 4;
+                                nSatMarkers[j] = 4;
                             }
                             if ((22 < nElevation) && (nElevation <= 45))
                             {
-                                numArray[j] = 8;
+                                nSatMarkers[j] = 8;
                             }
                             if ((45 < nElevation) && (nElevation <= 67))
                             {
-                                numArray[j] = 11;
+                                nSatMarkers[j] = 11;
                             }
                             if ((67 < nElevation) && (nElevation <= 90))
                             {
-                                numArray[j] = 13;
+                                nSatMarkers[j] = 13;
                             }
                         }
                     }
@@ -157,76 +156,76 @@ namespace TvGpsApp
                         {
                             if ((0 <= nElevation) && (nElevation <= 22))
                             {
-                                numArray[j] = 14;
+                                nSatMarkers[j] = 14;
                             }
                             if ((22 < nElevation) && (nElevation <= 45))
                             {
-                                numArray[j] = 18;
+                                nSatMarkers[j] = 18;
                             }
                             if ((45 < nElevation) && (nElevation <= 67))
                             {
-                                numArray[j] = 22;
+                                nSatMarkers[j] = 22;
                             }
                             if ((67 < nElevation) && (nElevation <= 90))
                             {
-                                numArray[j] = 25;
+                                nSatMarkers[j] = 25;
                             }
                         }
                         if ((112 < nAzimuth) && (nAzimuth <= 134))
                         {
                             if ((0 <= nElevation) && (nElevation <= 22))
                             {
-                                numArray[j] = 14;
+                                nSatMarkers[j] = 14;
                             }
                             if ((22 < nElevation) && (nElevation <= 45))
                             {
-                                numArray[j] = 19;
+                                nSatMarkers[j] = 19;
                             }
                             if ((45 < nElevation) && (nElevation <= 67))
                             {
-                                numArray[j] = 23;
+                                nSatMarkers[j] = 23;
                             }
                             if ((67 < nElevation) && (nElevation <= 90))
                             {
-                                numArray[j] = 24;
+                                nSatMarkers[j] = 24;
                             }
                         }
                         if ((134 < nAzimuth) && (nAzimuth <= 156))
                         {
                             if ((0 <= nElevation) && (nElevation <= 22))
                             {
-                                numArray[j] = 14;
+                                nSatMarkers[j] = 14;
                             }
                             if ((22 < nElevation) && (nElevation <= 45))
                             {
-                                numArray[j] = 19;
+                                nSatMarkers[j] = 19;
                             }
                             if ((45 < nElevation) && (nElevation <= 67))
                             {
-                                numArray[j] = 20;
+                                nSatMarkers[j] = 20;
                             }
                             if ((67 < nElevation) && (nElevation <= 90))
                             {
-                                numArray[j] = 21;
+                                nSatMarkers[j] = 21;
                             }
                         }
                         if ((156 < nAzimuth) && (nAzimuth <= 180))
                         {
                             if ((0 <= nElevation) && (nElevation <= 22))
                             {
-                                numArray[j] = 14;
+                                nSatMarkers[j] = 14;
                             }
                             if ((22 < nElevation) && (nElevation <= 45))
                             {
-                                numArray[j] = 15;
+                                nSatMarkers[j] = 15;
                             }
                             if ((45 < nElevation) && (nElevation <= 67))
                             {
-                                numArray[j] = 16;
+                                nSatMarkers[j] = 16;
                             }
                             if ((67 < nElevation) && (nElevation <= 90))
                             {
-                                numArray[j] = 17;
+                                nSatMarkers[j] = 17;
                             }
                         }
                     }
@@ -236,19 +235,19 @@ namespace TvGpsApp
                         {
                             if ((0 <= nElevation) && (nElevation <= 22))
                             {
-                                numArray[j] = 27;
+                                nSatMarkers[j] = 27;
                             }
                             if ((22 < nElevation) && (nElevation <= 45))
                             {
-                                numArray[j] = 28;
+                                nSatMarkers[j] = 28;
                             }
                             if ((45 < nElevation) && (nElevation <= 67))
                             {
-                                numArray[j] = 29;
+                                nSatMarkers[j] = 29;
                             }
                             if ((67 < nElevation) && (nElevation <= 90))
                             {
-                                numArray[j] = 30;
+                                nSatMarkers[j] = 30;
                             }
                         }
 
@@ -256,19 +255,19 @@ namespace TvGpsApp
                         {
                             if ((0 <= nElevation) && (nElevation <= 22))
                             {
-                                numArray[j] = 27;
+                                nSatMarkers[j] = 27;
                             }
                             if ((22 < nElevation) && (nElevation <= 45))
                             {
-                                numArray[j] = 32;
+                                nSatMarkers[j] = 32;
                             }
                             if ((45 < nElevation) && (nElevation <= 67))
                             {
-                                numArray[j] = 33;
+                                nSatMarkers[j] = 33;
                             }
                             if ((67 < nElevation) && (nElevation <= 90))
                             {
-                                numArray[j] = 37;
+                                nSatMarkers[j] = 37;
                             }
                         }
 
@@ -276,38 +275,38 @@ namespace TvGpsApp
                         {
                             if ((0 <= nElevation) && (nElevation <= 22))
                             {
-                                numArray[j] = 27;
+                                nSatMarkers[j] = 27;
                             }
                             if ((22 < nElevation) && (nElevation <= 45))
                             {
-                                numArray[j] = 32;
+                                nSatMarkers[j] = 32;
                             }
                             if ((45 < nElevation) && (nElevation <= 67))
                             {
-                                numArray[j] = 36;
+                                nSatMarkers[j] = 36;
                             }
                             if ((67 < nElevation) && (nElevation <= 90))
                             {
-                                numArray[j] = 39;
+                                nSatMarkers[j] = 39;
                             }
                         }
                         if ((246 < nAzimuth) && (nAzimuth <= 270))
                         {
                             if ((0 <= nElevation) && (nElevation <= 22))
                             {
-                                numArray[j] = 27;
+                                nSatMarkers[j] = 27;
                             }
                             if ((22 < nElevation) && (nElevation <= 45))
                             {
-                                numArray[j] = 31;
+                                nSatMarkers[j] = 31;
                             }
                             if ((45 < nElevation) && (nElevation <= 67))
                             {
-                                numArray[j] = 35;
+                                nSatMarkers[j] = 35;
                             }
                             if ((67 < nElevation) && (nElevation <= 90))
                             {
-                                numArray[j] = 38;
+                                nSatMarkers[j] = 38;
                             }
                         }
                     }
@@ -319,76 +318,76 @@ namespace TvGpsApp
                         {
                             if ((0 <= nElevation) && (nElevation <= 22))
                             {
-                                numArray[j] = 43;
+                                nSatMarkers[j] = 43;
                             }
                             if ((22 < nElevation) && (nElevation <= 45))
                             {
-                                numArray[j] = 47;
+                                nSatMarkers[j] = 47;
                             }
                             if ((45 < nElevation) && (nElevation <= 67))
                             {
-                                numArray[j] = 50;
+                                nSatMarkers[j] = 50;
                             }
                             if ((67 < nElevation) && (nElevation <= 90))
                             {
-                                numArray[j] = 52;
+                                nSatMarkers[j] = 52;
                             }
                         }
                         if ((292 < nAzimuth) && (nAzimuth <= 314))
                         {
                             if ((0 <= nElevation) && (nElevation <= 22))
                             {
-                                numArray[j] = 43;
+                                nSatMarkers[j] = 43;
                             }
                             if ((22 < nElevation) && (nElevation <= 45))
                             {
-                                numArray[j] = 46;
+                                nSatMarkers[j] = 46;
                             }
                             if ((45 < nElevation) && (nElevation <= 67))
                             {
-                                numArray[j] = 49;
+                                nSatMarkers[j] = 49;
                             }
                             if ((67 < nElevation) && (nElevation <= 90))
                             {
-                                numArray[j] = 48;
+                                nSatMarkers[j] = 48;
                             }
                         }
                         if ((314 < nAzimuth) && (nAzimuth <= 336))
                         {
                             if ((0 <= nElevation) && (nElevation <= 22))
                             {
-                                numArray[j] = 43;
+                                nSatMarkers[j] = 43;
                             }
                             if ((22 < nElevation) && (nElevation <= 45))
                             {
-                                numArray[j] = 46;
+                                nSatMarkers[j] = 46;
                             }
                             if ((45 < nElevation) && (nElevation <= 67))
                             {
-                                numArray[j] = 45;
+                                nSatMarkers[j] = 45;
                             }
                             if ((67 < nElevation) && (nElevation <= 90))
                             {
-                                numArray[j] = 44;
+                                nSatMarkers[j] = 44;
                             }
                         }
                         if ((336 < nAzimuth) && (nAzimuth < 360))
                         {
                             if ((0 <= nElevation) && (nElevation <= 22))
                             {
-                                numArray[j] = 43;
+                                nSatMarkers[j] = 43;
                             }
                             if ((22 < nElevation) && (nElevation <= 45))
                             {
-                                numArray[j] = 42;
+                                nSatMarkers[j] = 42;
                             }
                             if ((45 < nElevation) && (nElevation <= 67))
                             {
-                                numArray[j] = 41;
+                                nSatMarkers[j] = 41;
                             }
                             if ((67 < nElevation) && (nElevation <= 90))
                             {
-                                numArray[j] = 40;
+                                nSatMarkers[j] = 40;
                             }
                         }
                     }
@@ -399,13 +398,13 @@ namespace TvGpsApp
             }
            // This is assigned after the catch. If an array is short or null, the caller still gets
            // the partly filled 12-entry array, and every slot not yet reached holds 0.
-           nSatMarkerNumber = numArray;
+           nSatMarkerNumber = nSatMarkers;
         }
 
         /// <summary>
         /// Returns a fixed pixel offset for the country that contains the location, not a position
         /// scaled from latitude and longitude. Any point outside the tested boxes gets the US
-        /// offset through the default ID 1.
+        /// offset through the default ID US.
         /// </summary>
         public void TranslateGpsDataToMapAxis(out int nXLatLong, out int nYLatLong, double dLat, double dLong)
         {
@@ -414,7 +413,7 @@ namespace TvGpsApp
             int nX = 0;
             int nY = 0;
 
-            // GetCountryFromLatLong always sets an ID. Its initial 1 makes the US case the
+            // GetCountryFromLatLong always sets an ID. Its initial US makes the US case the
             // fallback, so the default branch below is reached only if that method is changed.
             GetCountryFromLatLong(dLat, dLong, out iCountryID);       //   dynamic switch position
 
@@ -500,15 +499,15 @@ namespace TvGpsApp
 
         /// <summary>
         /// Tests a latitude/longitude box for each country in order, and the last matching box
-        /// wins, except that box 9 does not take a point from box 2, nor box 5 from box 4. Boxes
+        /// wins, except that the CH box does not take a point from JP, nor FRA from GER. Boxes
         /// overlap, so order matters. For example, a point at latitude 45, longitude 130 matches
-        /// both box 2 and box 9, and 2 is kept.
+        /// both the JP and the CH box, and JP is kept.
         /// </summary>
         private void GetCountryFromLatLong(double dLat, double dLong, out int nCountryID)
         {
-            // 1 is kept whenever no box matches, including for NaN, because every comparison with
-            // NaN is false.
-            int iCountryID = 1; //default country USA
+            // US is kept whenever no box matches, including for NaN, because every comparison
+            // with NaN is false.
+            int iCountryID = US; //default country USA
 
             try
             {
@@ -516,14 +515,14 @@ namespace TvGpsApp
                 {
                     if ((103 <= dLong) && (dLong <= 105))
                     {
-                        iCountryID = 3;
+                        iCountryID = SG;
                     }
                 }
                 if ((32 <= dLat) && (dLat <= 46))
                 {
                     if ((128 <= dLong) && (dLong <= 148))
                     {
-                        iCountryID = 2;
+                        iCountryID = JP;
                     }
                 }
 
@@ -531,107 +530,107 @@ namespace TvGpsApp
                 {
                     if ((-124 <= dLong) && (dLong <= -60))
                     {
-                        iCountryID = 1;
+                        iCountryID = US;
                     }
                 }
                 if ((47 <= dLat) && (dLat <= 55.0))
                 {
                     if ((5.5 <= dLong) && (dLong <= 15.4))
                     {
-                        iCountryID = 4;
+                        iCountryID = GER;
                     }
                 }
-                if ((42.5 <= dLat) && (dLat <= 51.2) && (iCountryID != 4))
+                if ((42.5 <= dLat) && (dLat <= 51.2) && (iCountryID != GER))
                 {
                     if ((-4.96 <= dLong) && (dLong <= 8.04))
                     {
-                        iCountryID = 5;
+                        iCountryID = FRA;
                     }
                 }
                 if ((50 <= dLat) && (dLat <= 60.8))
                 {
                     if ((-10.5 <= dLong) && (dLong <= 1.7))
                     {
-                        iCountryID = 6;
+                        iCountryID = GB;
                     }
                 }
                 if ((36.17 <= dLat) && (dLat <= 43.77))
                 {
                     if ((-9.31 <= dLong) && (dLong <= 2.5))
                     {
-                        iCountryID = 7;
+                        iCountryID = SP;
                     }
                 }
                 if ((8.23 <= dLat) && (dLat <= 36.44))
                 {
                     if ((68.55 <= dLong) && (dLong <= 95.62))
                     {
-                        iCountryID = 8;
+                        iCountryID = IND;
                     }
                 }
-                if ((21.45 <= dLat) && (dLat <= 48.42) && (iCountryID != 2))
+                if ((21.45 <= dLat) && (dLat <= 48.42) && (iCountryID != JP))
                 {
                     if ((74.0 <= dLong) && (dLong <= 132.53))
                     {
-                        iCountryID = 9;
+                        iCountryID = CH;
                     }
                 }
                 if ((-44.217 <= dLat) && (dLat <= -9.62))
                 {
                     if ((112.67 <= dLong) && (dLong <= 153.2))
                     {
-                        iCountryID = 10;
+                        iCountryID = AUS;
                     }
                 }
-                // Latitude never exceeds 90, so as written this box can never match and ID 11 is
+                // Latitude never exceeds 90, so as written this box can never match and RUS is
                 // never produced.
                 if ((86.484 <= dLat) && (dLat <= 104.5))
                 {
                     if ((-174.2 <= dLong) && (dLong <= 32.7))
                     {
-                        iCountryID = 11;
+                        iCountryID = RUS;
                     }
                 }
                 if ((58.2 <= dLat) && (dLat <= 70.1))
                 {
                     if ((4.39 <= dLong) && (dLong <= 11.42))
                     {
-                        iCountryID = 12;
+                        iCountryID = NRW;
                     }
                 }
                 if ((56.21 <= dLat) && (dLat <= 68.9))
                 {
                     if ((12.83 <= dLong) && (dLong <= 22.8))
                     {
-                        iCountryID = 13;
+                        iCountryID = SWE;
                     }
                 }
                 if ((59.97 <= dLat) && (dLat <= 69.28))
                 {
                     if ((20.219 <= dLong) && (dLong <= 30.32))
                     {
-                        iCountryID = 14;
+                        iCountryID = FIN;
                     }
                 }
                 if ((34.27 <= dLat) && (dLat <= 41.8))
                 {
                     if ((124.62 <= dLong) && (dLong <= 130.38))
                     {
-                        iCountryID = 15;
+                        iCountryID = KOR;
                     }
                 }
                 if ((36.7 <= dLat) && (dLat <= 46.8))
                 {
                     if ((7.86 <= dLong) && (dLong <= 18.41))
                     {
-                        iCountryID = 16;
+                        iCountryID = ITL;
                     }
                 }
                 if ((51.34 <= dLat) && (dLat <= 53.5))
                 {
                     if ((3.33 <= dLong) && (dLong <= 7.03))
                     {
-                        iCountryID = 17;
+                        iCountryID = NED;
                     }
                 }
             }
