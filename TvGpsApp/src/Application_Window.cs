@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using TvGpsAppLib;
-using TvGpsApp;
 
 /// <summary>
 /// Application_Window Class contains all the methods that are used to control the Default Application Options Dialog
@@ -24,14 +23,14 @@ namespace TvGpsApp
         public bool g_bIsMainRegKeyCreated;
 
         /// <summary>
-        /// Variable of Type TvGpsApp -- To maintain the state of TvGpsApp Instance
+        /// Variable of Type TvGpsApp -- a separate instance for the logging state and the registry deletion
         /// </summary>
         private TvGpsApp oMainObj;
 
         /// <summary>
-        /// Variable of Type TvGpsApp -- To get a temporary instance of TvGpsApp
+        /// Variable of Type TvGpsApp -- the main window that opened this window
         /// </summary>
-        private TvGpsApp oMainTmpObj;
+        private TvGpsApp oMainWindow;
 
         /// <summary>
         /// Variable of Type ApplicationDialog_Window -- To get an instance of ApplicationDialog Window used to Edit the Application Information
@@ -179,13 +178,11 @@ namespace TvGpsApp
         {
             // The caller's instance is refreshed after a commit or delete and is handed to the add
             // and edit dialogs.
-            this.oMainTmpObj = refTvApp;
+            this.oMainWindow = refTvApp;
             InitializeComponent();
 
             // This must follow InitializeComponent because it sets the buttons' Text. The message
             // strings it loads are shown by the handlers wired below.
-            InitializeAppWndResourceStrings();
-
             InitializeAppWndResourceStrings();
 
             // This separate instance supplies the logging state and the registry deletion.
@@ -572,9 +569,7 @@ namespace TvGpsApp
                 // Create the TvGpsApplication
                 if (this.g_bIsMainRegKeyCreated == true) // If There are GPS Enabler Key Create the List Box.
                 {
-                    // The 32-slot array is replaced by the result of GetSubKeyNames, so the number
-                    // of entries is not limited to 32.
-                    String[] arrAppName = new string[32];
+                    String[] arrAppName;
                     RegistryKey RegKey = Registry.CurrentUser.OpenSubKey("Software\\Evritra\\GpsEnabler", true);
                     arrAppName = RegKey.GetSubKeyNames();
                     // Every subkey becomes an entry, including the two built-in maps. Items are
@@ -634,8 +629,8 @@ namespace TvGpsApp
                     this.CommitDefaultAppSettings();
                     // The caller's application list is refreshed after the registry holds the new
                     // default, so it reads the committed values.
-                    this.oMainTmpObj.InitializeGPSAppList();
-                    this.oMainTmpObj.Application_Menu.Enabled = true;
+                    this.oMainWindow.InitializeGPSAppList();
+                    this.oMainWindow.Application_Menu.Enabled = true;
                 }
                 g_bIsAppWndCancelBtnClicked = false;
                 this.Close();
@@ -659,7 +654,7 @@ namespace TvGpsApp
                 // The flag lets the caller tell Cancel from OK after the window closes. Escape
                 // closes the window through KeyPress without touching it.
                 g_bIsAppWndCancelBtnClicked = true;
-                this.oMainTmpObj.Application_Menu.Enabled = true;
+                this.oMainWindow.Application_Menu.Enabled = true;
                 this.Close();
             }
             catch (Exception exc)
@@ -687,7 +682,7 @@ namespace TvGpsApp
                 this.Set_Default_Button.Enabled = false; this.Set_Default_Button.BackColor = System.Drawing.Color.DimGray; this.Set_Default_Button.ForeColor = System.Drawing.Color.Gray;
 
                 // The add dialog receives the caller's instance, not oMainObj.
-                New_Application_Dialog oNewAppDialog = new New_Application_Dialog(oMainTmpObj, this);
+                New_Application_Dialog oNewAppDialog = new New_Application_Dialog(oMainWindow, this);
                 oNewAppDialog.Owner = this.Owner;
 
                 oNewAppDialog.StartPosition = FormStartPosition.Manual;
@@ -772,7 +767,7 @@ namespace TvGpsApp
                     this.Set_Default_Button.Enabled = false; this.Set_Default_Button.BackColor = System.Drawing.Color.DimGray; this.Set_Default_Button.ForeColor = System.Drawing.Color.Gray;
                     // The dialog is kept in a field because PopulateEditAppInfo fills its text
                     // boxes. It must be created before that call.
-                    oEditWindow = new Edit_Application_Dialog(oMainTmpObj, this);
+                    oEditWindow = new Edit_Application_Dialog(oMainWindow, this);
                     oEditWindow.Owner = this.Owner;
 
                     // Display the Name and Path of the Application
@@ -891,7 +886,7 @@ namespace TvGpsApp
                         // longer lists the deleted application.
                         Application_ListBox.Items.Remove(strSelAppName);
                         oMainObj.DeleteApplicationInfoFromRegistry(strSelAppName);
-                        this.oMainTmpObj.InitializeGPSAppList();
+                        this.oMainWindow.InitializeGPSAppList();
                     }
                     else
                     {
@@ -947,7 +942,7 @@ namespace TvGpsApp
         {
             // KeyPreview is on in the designer, so Escape reaches this handler even when the list
             // box has focus.
-            if (e.KeyChar == 27)
+            if (e.KeyChar == (char)Keys.Escape)
                 this.Close();
         }
 

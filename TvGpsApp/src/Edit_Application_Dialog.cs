@@ -17,7 +17,7 @@ namespace TvGpsApp
 		/// the latest ones.
 		/// </summary>
 		private static TvGpsApp oMainObj;
-		private static TvGpsApp oMainTmpObj;
+		private static TvGpsApp oMainWindow;
 		private Application_Window oApp_Window;
 		public string g_strEdit_SelectedAppName;
 		public bool g_bIsDefAppDeleted;
@@ -46,7 +46,7 @@ namespace TvGpsApp
 		{
 			// This is the caller's instance. After a save its application list is reloaded so the
 			// edit shows up there.
-			oMainTmpObj = refTvApp;
+			oMainWindow = refTvApp;
 
 			InitializeComponent();
 			InitializeAppWndResourceStrings();
@@ -161,7 +161,7 @@ namespace TvGpsApp
 						// Saves under the old name first, then reloads the caller's list so it
 						// reflects the change.
 						oMainObj.EditApplicationInfoInRegistry(g_strEdit_SelectedAppName, strAppNameTmp, strAppPathTmp);
-						oMainTmpObj.InitializeGPSAppList();
+						oMainWindow.InitializeGPSAppList();
 						bIsAppInfoEdited = true;
 
 					} else if (true == App_Edit_Path_TextBox.Text.EndsWith(".EXE") || true == oMainObj.g_strEditAppPath.EndsWith(".EXE")) {
@@ -182,7 +182,7 @@ namespace TvGpsApp
 						App_Edit_Path_TextBox.Text = strAppPathTmp;
 
 						oMainObj.EditApplicationInfoInRegistry(g_strEdit_SelectedAppName, strAppNameTmp, strAppPathTmp);
-						oMainTmpObj.InitializeGPSAppList();
+						oMainWindow.InitializeGPSAppList();
 						bIsAppInfoEdited = true;
 
 					} else {
@@ -211,7 +211,7 @@ namespace TvGpsApp
 		private void Edit_Application_Dialog_KeyPress(object sender, KeyPressEventArgs e)
 		{
 			// This works from any focused control because KeyPreview lets the form see keys first.
-			if ((int)e.KeyChar == (int)Keys.Escape) {
+			if (e.KeyChar == (char)Keys.Escape) {
 				Close();
 			}
 		}

@@ -14,7 +14,7 @@ namespace TvGpsApp
 		/// Holds the caller's object, whose application list is refreshed after saving. Both fields
 		/// are static, so the most recently constructed dialog sets them for every instance.
 		/// </summary>
-		private static TvGpsApp oMainTmpObj; 
+		private static TvGpsApp oMainWindow; 
 		
 		/// <summary>
 		/// To handle Cancel button clicks.
@@ -74,7 +74,7 @@ namespace TvGpsApp
 		{
             // The caller's object is kept for the list refresh, while registry writes and the file
             // picker go through the separate instance created below.
-            oMainTmpObj = refTvApp;
+            oMainWindow = refTvApp;
             InitializeComponent();
             InitializeNewAppWndResourceStrings();        
             oMainObj = new TvGpsApp();
@@ -266,7 +266,7 @@ namespace TvGpsApp
 				}
 										
 				//Reinitalize the list control
-				oMainTmpObj.InitializeGPSAppList();
+				oMainWindow.InitializeGPSAppList();
 		
 				// Restores the Add button's colour and re-enables it once the entry has been
 				// saved.
@@ -288,9 +288,9 @@ namespace TvGpsApp
 		/// </summary>
 		private void New_Application_Dialog_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
 		{
-			// Character 27 is Esc. KeyPreview is set to true, so the form receives the key before
-			// the focused control does.
-			if (e.KeyChar == (char)27)
+			// KeyPreview is set to true, so the form receives the key before the focused control
+			// does.
+			if (e.KeyChar == (char)Keys.Escape)
 			{
 				this.Close();
 			}
