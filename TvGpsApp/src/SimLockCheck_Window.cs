@@ -61,9 +61,9 @@ namespace TvGpsApp
         //Allow only integer values in PIN number textBox
         private void PIN_TextBox_KeyPress(object sender, KeyPressEventArgs e)
         {
-            // 8 is Backspace. It is let through so digits can still be deleted. Every other
-            // non-digit key is swallowed.
-            e.Handled = !Char.IsDigit(e.KeyChar) && !(e.KeyChar == 8);
+            // Backspace is let through so digits can still be deleted. Every other non-digit key
+            // is swallowed.
+            e.Handled = !Char.IsDigit(e.KeyChar) && !(e.KeyChar == (char)Keys.Back);
         }
 
         /// <summary>
@@ -376,9 +376,9 @@ namespace TvGpsApp
 
         private void SimLockCheck_Window_KeyPress(object sender, KeyPressEventArgs e)
         {
-        // 27 is Escape. KeyPreview is set, so the form sees the key before the focused control. On
-        // a form shown with ShowDialog, Close hides it without disposing.
-        if (e.KeyChar == (char)27)
+        // KeyPreview is set, so the form sees the key before the focused control. On a form
+        // shown with ShowDialog, Close hides it without disposing.
+        if (e.KeyChar == (char)Keys.Escape)
             this.Close();
         }
 
