@@ -13,22 +13,22 @@ namespace TvGpsApp
     public class Gobi2k3kAPIs
     {
         static GPSESvr.CGPSEnablerClass oGpseSvrObj;
-        static UInt32 bWWANType;
+        static UInt32 unWWANType;
         /// <summary>
-        /// The type starts at 3, which selects the 2k binding. It is replaced by canCellular only
-        /// when GetWANAdapterType reports lpWANType 0. If that COM call throws, this constructor
+        /// The type starts at 3, which selects the 2k binding. It is replaced by unAdptType only
+        /// when GetWANAdapterType reports unRetCode 0. If that COM call throws, this constructor
         /// fails, and every later use of the class raises TypeInitializationException.
         /// </summary>
         static Gobi2k3kAPIs()
         {
-            bWWANType = 3;
+            unWWANType = 3;
             oGpseSvrObj = new GPSESvr.CGPSEnablerClass();
-            UInt32 canCellular = 0;
-            UInt32 lpWANType = 0;
-            oGpseSvrObj.GetWANAdapterType( ref lpWANType, ref canCellular );
-            if( 0 == lpWANType ) 
+            UInt32 unAdptType = 0;
+            UInt32 unRetCode = 0;
+            oGpseSvrObj.GetWANAdapterType( ref unRetCode, ref unAdptType );
+            if( 0 == unRetCode ) 
             {
-                bWWANType = canCellular;
+                unWWANType = unAdptType;
             }
         }
 
@@ -39,10 +39,10 @@ namespace TvGpsApp
         /// </summary>
         public static int QCWWANConnect() 
         {
-            if( bWWANType == 3) 
+            if( unWWANType == 3) 
             {
                 return Gobi2kAPIs.QCWWANConnect();
-            } else if( bWWANType == 6) { //Gobi4K new for device id 6
+            } else if( unWWANType == 6) { //Gobi4K new for device id 6
                 return Gobi4kAPIs.QCWWANConnect();
             } else {
                 return Gobi3kAPIs.QCWWANConnect();
@@ -51,10 +51,10 @@ namespace TvGpsApp
 
         public static int QCWWANDisconnect() 
         {
-            if( bWWANType == 3) 
+            if( unWWANType == 3) 
             {
                 return Gobi2kAPIs.QCWWANDisconnect();
-            } else if( bWWANType == 6) { //Gobi4K new for device id 6
+            } else if( unWWANType == 6) { //Gobi4K new for device id 6
                 return Gobi4kAPIs.QCWWANDisconnect();
             } else {
                 return Gobi3kAPIs.QCWWANDisconnect();
@@ -63,10 +63,10 @@ namespace TvGpsApp
 
         public static int GetPDSDefaults(ref int pOperation, ref int pTimeout, ref int pInterval, ref int pAccuracy)
         {
-            if( bWWANType == 3) 
+            if( unWWANType == 3) 
             {
                 return Gobi2kAPIs.GetPDSDefaults(ref pOperation, ref pTimeout, ref pInterval, ref pAccuracy);
-            } else if( bWWANType == 6) { //Gobi4K new for device id 6
+            } else if( unWWANType == 6) { //Gobi4K new for device id 6
                 return Gobi4kAPIs.GetPDSDefaults(ref pOperation, ref pTimeout, ref pInterval, ref pAccuracy);
             } else {
                 return Gobi3kAPIs.GetPDSDefaults(ref pOperation, ref pTimeout, ref pInterval, ref pAccuracy);
@@ -75,10 +75,10 @@ namespace TvGpsApp
 
         public static int SetPDSDefaults(int pOperation, int pTimeout,  int pInterval, int pAccuracy)
         {
-            if( bWWANType == 3) 
+            if( unWWANType == 3) 
             {
                 return Gobi2kAPIs.SetPDSDefaults(pOperation, pTimeout, pInterval, pAccuracy);
-            } else if( bWWANType == 6) { //Gobi4K new for device id 6
+            } else if( unWWANType == 6) { //Gobi4K new for device id 6
                 return Gobi4kAPIs.SetPDSDefaults(pOperation, pTimeout, pInterval, pAccuracy);
             } else {
                 return Gobi3kAPIs.SetPDSDefaults(pOperation, pTimeout, pInterval, pAccuracy);
@@ -87,10 +87,10 @@ namespace TvGpsApp
 
         public static int GetPortAutomaticTracking(ref int automatic)
         {
-            if( bWWANType == 3) 
+            if( unWWANType == 3) 
             {
                 return Gobi2kAPIs.GetPortAutomaticTracking(ref automatic);
-            } else if( bWWANType == 6) { //Gobi4K new for device id 6
+            } else if( unWWANType == 6) { //Gobi4K new for device id 6
                 return Gobi4kAPIs.GetPortAutomaticTracking(ref automatic);
             } else {
                 return Gobi3kAPIs.GetPortAutomaticTracking(ref automatic);
@@ -99,10 +99,10 @@ namespace TvGpsApp
 
         public static int SetPortAutomaticTracking(int automatic)
         {
-            if( bWWANType == 3) 
+            if( unWWANType == 3) 
             {
                 return Gobi2kAPIs.SetPortAutomaticTracking(automatic);
-            } else if( bWWANType == 6) { //Gobi4K new for device id 6
+            } else if( unWWANType == 6) { //Gobi4K new for device id 6
                 return Gobi4kAPIs.SetPortAutomaticTracking(automatic);
             } else {
                 return Gobi3kAPIs.SetPortAutomaticTracking(automatic);
@@ -111,10 +111,10 @@ namespace TvGpsApp
 
         public static int GetXTRAAutomaticDownload(ref int enable, ref int interval)
         {
-            if( bWWANType == 3) 
+            if( unWWANType == 3) 
             {
                 return Gobi2kAPIs.GetXTRAAutomaticDownload(ref enable, ref interval);
-            } else if( bWWANType == 6) { //Gobi4K new for device id 6
+            } else if( unWWANType == 6) { //Gobi4K new for device id 6
                 return Gobi4kAPIs.GetXTRAAutomaticDownload(ref enable, ref interval);
             } else {
                 return Gobi3kAPIs.GetXTRAAutomaticDownload(ref enable, ref interval);
@@ -123,10 +123,10 @@ namespace TvGpsApp
 
         public static int SetXTRAAutomaticDownload(int enable, int interval)
         {
-            if( bWWANType == 3) 
+            if( unWWANType == 3) 
             {
                 return Gobi2kAPIs.SetXTRAAutomaticDownload(enable, interval);
-            } else if( bWWANType == 6) { //Gobi4K new for device id 6
+            } else if( unWWANType == 6) { //Gobi4K new for device id 6
                 return Gobi4kAPIs.SetXTRAAutomaticDownload(enable, interval);
             } else {
                 return Gobi3kAPIs.SetXTRAAutomaticDownload(enable, interval);
@@ -135,10 +135,10 @@ namespace TvGpsApp
 
         public static int ForceXTRADownload()
         {
-            if( bWWANType == 3) 
+            if( unWWANType == 3) 
             {
                 return Gobi2kAPIs.ForceXTRADownload();
-            } else if( bWWANType == 6) { //Gobi4K new for device id 6
+            } else if( unWWANType == 6) { //Gobi4K new for device id 6
                 return Gobi4kAPIs.ForceXTRADownload();
             } else {
                 return Gobi3kAPIs.ForceXTRADownload();
@@ -151,10 +151,10 @@ namespace TvGpsApp
         /// </summary>
         public static int GetXTRAValidity(out ushort pGPSWeek, out ushort pGPSWeekOffset, out ushort pDuration)
         {
-            if( bWWANType == 3) 
+            if( unWWANType == 3) 
             {
                 return Gobi2kAPIs.GetXTRAValidity(out pGPSWeek, out pGPSWeekOffset, out pDuration);
-            } else if( bWWANType == 6) { //Gobi4K new for device id 6
+            } else if( unWWANType == 6) { //Gobi4K new for device id 6
                 return Gobi4kAPIs.GetXTRAValidity(out pGPSWeek, out pGPSWeekOffset, out pDuration);
             } else {
                 return Gobi3kAPIs.GetXTRAValidity(out pGPSWeek, out pGPSWeekOffset, out pDuration);
@@ -163,10 +163,10 @@ namespace TvGpsApp
 
         public static int GetXTRANetwork(ref int preference)
         {
-            if( bWWANType == 3) 
+            if( unWWANType == 3) 
             {
                 return Gobi2kAPIs.GetXTRANetwork(ref preference);
-            } else if( bWWANType == 6) { //Gobi4K new for device id 6
+            } else if( unWWANType == 6) { //Gobi4K new for device id 6
                 return Gobi4kAPIs.GetXTRANetwork(ref preference);
             } else {
                 return Gobi3kAPIs.GetXTRANetwork(ref preference);
@@ -175,10 +175,10 @@ namespace TvGpsApp
 
         public static int SetXTRANetwork(int preference)
         {
-            if( bWWANType == 3) 
+            if( unWWANType == 3) 
             {
                 return Gobi2kAPIs.SetXTRANetwork(preference);
-            } else if( bWWANType == 6) { //Gobi4K new for device id 6
+            } else if( unWWANType == 6) { //Gobi4K new for device id 6
                 return Gobi4kAPIs.SetXTRANetwork(preference);
             } else {
                 return Gobi3kAPIs.SetXTRANetwork(preference);
@@ -187,10 +187,10 @@ namespace TvGpsApp
 
         public static int UIMGetPINStatus(int id, out int pStatus, out int pVerifyRetriesLeft,out int pUnblockRetriesLeft )
         {
-            if( bWWANType == 3) 
+            if( unWWANType == 3) 
             {
                 return Gobi2kAPIs.UIMGetPINStatus(id, out pStatus, out pVerifyRetriesLeft, out pUnblockRetriesLeft);
-            } else if( bWWANType == 6) { //Gobi4K new for device id 6
+            } else if( unWWANType == 6) { //Gobi4K new for device id 6
                 return Gobi4kAPIs.UIMGetPINStatus(id, out pStatus, out pVerifyRetriesLeft, out pUnblockRetriesLeft);
             } else {
                 return Gobi3kAPIs.UIMGetPINStatus(id, out pStatus, out pVerifyRetriesLeft, out pUnblockRetriesLeft);
@@ -199,10 +199,10 @@ namespace TvGpsApp
 
         public static int SetPDSState(int enable)
         {
-            if( bWWANType == 3) 
+            if( unWWANType == 3) 
             {
                 return Gobi2kAPIs.SetPDSState(enable);
-            } else if( bWWANType == 6) { //Gobi4K new for device id 6
+            } else if( unWWANType == 6) { //Gobi4K new for device id 6
                 return Gobi4kAPIs.SetPDSState(enable);
             } else {
                 return Gobi3kAPIs.SetPDSState(enable);
@@ -211,10 +211,10 @@ namespace TvGpsApp
 
         public static int GetPDSState(out int pEnabledStatus, out int pTrackingStatus)
         {
-            if( bWWANType == 3) 
+            if( unWWANType == 3) 
             {
                 return Gobi2kAPIs.GetPDSState(out pEnabledStatus, out pTrackingStatus);
-            } else if( bWWANType == 6) { //Gobi4K new for device id 6
+            } else if( unWWANType == 6) { //Gobi4K new for device id 6
                 return Gobi4kAPIs.GetPDSState(out pEnabledStatus, out pTrackingStatus);
             } else {
                 return Gobi3kAPIs.GetPDSState(out pEnabledStatus, out pTrackingStatus);
@@ -223,10 +223,10 @@ namespace TvGpsApp
 
         public static UInt32 SetDefaultProfile(UInt32 profileType,ref UInt32 pPDPType, ref UInt32 pIPAddress, ref UInt32 pPrimaryDNS,ref  UInt32 pSecondaryDNS,ref  UInt32 pAuthentication, string pName, string pAPNName, string pUsername, string pPassword)
         {
-            if( bWWANType == 3) 
+            if( unWWANType == 3) 
             {
                 return Gobi2kAPIs.SetDefaultProfile(profileType, ref pPDPType, ref pIPAddress, ref pPrimaryDNS, ref pSecondaryDNS, ref pAuthentication, pName, pAPNName, pUsername, pPassword);
-            } else if( bWWANType == 6) { //Gobi4K new for device id 6
+            } else if( unWWANType == 6) { //Gobi4K new for device id 6
                 return Gobi4kAPIs.SetDefaultProfile(profileType, ref pPDPType, ref pIPAddress, ref pPrimaryDNS, ref pSecondaryDNS, ref pAuthentication, pName, pAPNName, pUsername, pPassword);
             } else {
                 return Gobi3kAPIs.SetDefaultProfile(profileType, ref pPDPType, ref pIPAddress, ref pPrimaryDNS, ref pSecondaryDNS, ref pAuthentication, pName, pAPNName, pUsername, pPassword);
@@ -251,12 +251,12 @@ namespace TvGpsApp
                                 Byte userSize,
                                 [MarshalAs(UnmanagedType.LPStr)] StringBuilder pUsername )
         {
-            if( bWWANType == 3) 
+            if( unWWANType == 3) 
             {
                 return Gobi2kAPIs.GetDefaultProfile(profileType, ref pPDPType, ref pIPAddress, ref pPrimaryDNS, 
                                                                ref pSecondaryDNS, ref pAuthentication, nameSize, pName, 
                                                                apnSize, pAPNName, userSize, pUsername);
-            } else if( bWWANType == 6) { //Gobi4K new for device id 6
+            } else if( unWWANType == 6) { //Gobi4K new for device id 6
                 return Gobi4kAPIs.GetDefaultProfile(profileType, ref pPDPType, ref pIPAddress, ref pPrimaryDNS, 
                                                                ref pSecondaryDNS, ref pAuthentication, nameSize, pName, 
                                                                apnSize, pAPNName, userSize, pUsername);                                        
