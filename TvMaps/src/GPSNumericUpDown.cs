@@ -26,8 +26,8 @@ namespace TvMaps
         }
 
         /// <summary>
-        /// Reverts out-of-range text to the last accepted value and warns. A failed parse leaves x
-        /// at 0, which is then checked like any other value.
+        /// Reverts out-of-range text to the last accepted value and warns. A failed parse leaves
+        /// userInput at 0, which is then checked like any other value.
         /// </summary>
         protected override void OnTextBoxTextChanged(object source, EventArgs e)
         {
@@ -35,11 +35,11 @@ namespace TvMaps
 
             if (sourceTextBox.Text != "")
             {
-                int x;
+                int userInput;
 
-                System.Int32.TryParse(sourceTextBox.Text, out x);
+                System.Int32.TryParse(sourceTextBox.Text, out userInput);
 
-                if ((x < Minimum) || (x > Maximum))
+                if ((userInput < Minimum) || (userInput > Maximum))
                 {
                     // Until an in-range value has been accepted, out-of-range text stays as typed
                     // and no warning is shown.
@@ -52,7 +52,7 @@ namespace TvMaps
                 }
                 else
                 {
-                    previous = x;
+                    previous = userInput;
                 }
             }
 

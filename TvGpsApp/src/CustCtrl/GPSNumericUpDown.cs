@@ -38,8 +38,8 @@ namespace CustCtrl
             {
                int user_input=0;            
                int.TryParse(t.Text, out user_input);
-               if ((decimal)user_input < this.Minimum ||
-                   (decimal)user_input > this.Maximum)
+               if (user_input < this.Minimum ||
+                   user_input > this.Maximum)
                {
                   /* if invalid number is directly typed,
                    * nned to revert the textbox to previously set value
@@ -57,7 +57,7 @@ namespace CustCtrl
                else
                {
                   // Holds the last in-range value, used for the revert above.
-                  this.previous = (int)user_input;
+                  this.previous = user_input;
                }
             }
             base.OnTextBoxTextChanged(source, e);
