@@ -93,14 +93,14 @@ namespace TvMaps
 
                 // The map control is loaded in the current culture only if it is listed in
                 // SupportedCulture. For example, de-AT falls back to en-US.
-                string currentdCulture = CultureInfo.CurrentCulture.Name;
+                string currentCulture = CultureInfo.CurrentCulture.Name;
 
-                bool found = SupportedCulture.Contains(currentdCulture);
+                bool found = SupportedCulture.Contains(currentCulture);
 
                 if (!found)
-                    currentdCulture = "en-US";
+                    currentCulture = "en-US";
 
-                strBuilder.Append("<script type=\"text/javascript\" src=\"http://ecn.dev.virtualearth.net/mapcontrol/mapcontrol.ashx?v=7.0&mkt=" + currentdCulture + "\"></script>");
+                strBuilder.Append("<script type=\"text/javascript\" src=\"http://ecn.dev.virtualearth.net/mapcontrol/mapcontrol.ashx?v=7.0&mkt=" + currentCulture + "\"></script>");
                 strBuilder.Append("\r\n\r\n");
                 strBuilder.Append("<script type=\"text/javascript\">");
                 strBuilder.Append("\r\n\r\n");

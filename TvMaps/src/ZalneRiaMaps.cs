@@ -134,7 +134,7 @@ namespace TvMaps
 
         const uint STANDARD_RIGHTS_REQUIRED = 0x000F0000;
         const uint SYNCHRONIZE = 0x00100000;
-        const uint EVENT_ALL_ACCESS = (0x000F0000U | 0x00100000U | 0x0003);
+        const uint EVENT_ALL_ACCESS = (STANDARD_RIGHTS_REQUIRED | SYNCHRONIZE | 0x0003);
         const uint WAIT_OBJECT_0 = 0x00000000;
 
         // For refreshing of status bar.
@@ -343,10 +343,10 @@ namespace TvMaps
         { 
             bool isSonyEricsson = (g_unAdptType == ADPT_SONYERICSSON_GSM || g_unAdptType == ADPT_SONYERICSSON_GSM_CHOGORI);
 
-            bool condition = (isSonyEricsson && (iStatus == 1 || iStatus == 2)) ||
-                             (!isSonyEricsson && iStatus == 2);
+            bool isStartStatus = (isSonyEricsson && (iStatus == 1 || iStatus == 2)) ||
+                                 (!isSonyEricsson && iStatus == 2);
 
-            if (condition)  // Start port
+            if (isStartStatus)  // Start port
             {
                 TrackingState.Visible = true;
                 TrackingState.Text = "";
@@ -361,8 +361,6 @@ namespace TvMaps
                 if ((isSonyEricsson && iStatus == 0) ||
                     (!isSonyEricsson && iStatus == 1))
                 {
-                    TrackingState.Visible = true;
-                    TrackingState.Text = g_strTrackingOff;
                     timerRefresh.Enabled = false;
                     TrackingState.Visible = true;
                     TrackingState.Text = g_strTrackingOff;
@@ -903,17 +901,17 @@ namespace TvMaps
                     {
                         if (webBrowserMap.Document.All["MapTypeId"] != null)
                         {
-                            string mgapType = webBrowserMap.Document.All["MapTypeId"].GetAttribute("value");
+                            string pageGMapType = webBrowserMap.Document.All["MapTypeId"].GetAttribute("value");
                             // Only one of the four known map-type names is stored. Any other text
                             // from the page keeps the previous registry value, so
                             // LoadParametersFromRegistry and CheckRegistry always see a valid
                             // type.
-                            if (mgapType == "google.maps.MapTypeId.ROADMAP" ||
-                                mgapType == "google.maps.MapTypeId.TERRAIN" ||
-                                mgapType == "google.maps.MapTypeId.SATELLITE" ||
-                                mgapType == "google.maps.MapTypeId.HYBRID")
+                            if (pageGMapType == "google.maps.MapTypeId.ROADMAP" ||
+                                pageGMapType == "google.maps.MapTypeId.TERRAIN" ||
+                                pageGMapType == "google.maps.MapTypeId.SATELLITE" ||
+                                pageGMapType == "google.maps.MapTypeId.HYBRID")
                             {
-                                regKey.SetValue("GMapType", mgapType);
+                                regKey.SetValue("GMapType", pageGMapType);
                             }
                         }
                         //GoogleMaps和MS地图之间不同步?
@@ -973,7 +971,7 @@ namespace TvMaps
             }
             else
             {
-                PostMessage(hwndGpsEnabler, WM_WINDOWSIZE, 0, (int)0);
+                PostMessage(hwndGpsEnabler, WM_WINDOWSIZE, 0, 0);
                 SetForegroundWindow(hwndGpsEnabler);
             }
         }
@@ -1351,13 +1349,13 @@ namespace TvMaps
                             HtmlElement maptype = webBrowserMap.Document.All["MapTypeId"];
                             if (maptype != null)
                             {
-                                string mgapType = maptype.GetAttribute("value");
-                                if (mgapType == "google.maps.MapTypeId.ROADMAP" ||
-                                    mgapType == "google.maps.MapTypeId.TERRAIN" ||
-                                    mgapType == "google.maps.MapTypeId.SATELLITE" ||
-                                    mgapType == "google.maps.MapTypeId.HYBRID")
+                                string pageGMapType = maptype.GetAttribute("value");
+                                if (pageGMapType == "google.maps.MapTypeId.ROADMAP" ||
+                                    pageGMapType == "google.maps.MapTypeId.TERRAIN" ||
+                                    pageGMapType == "google.maps.MapTypeId.SATELLITE" ||
+                                    pageGMapType == "google.maps.MapTypeId.HYBRID")
                                 {
-                                    gmapType = mgapType;
+                                    gmapType = pageGMapType;
                                 }
 
                                 mapStyle = "MS Virtual Earth";
@@ -1419,13 +1417,13 @@ namespace TvMaps
                         {
                             if (webBrowserMap.Document.All["MapTypeId"] != null)
                             {
-                                string mgapType = webBrowserMap.Document.All["MapTypeId"].GetAttribute("value");
-                                if (mgapType == "google.maps.MapTypeId.ROADMAP" ||
-                                    mgapType == "google.maps.MapTypeId.TERRAIN" ||
-                                    mgapType == "google.maps.MapTypeId.SATELLITE" ||
-                                    mgapType == "google.maps.MapTypeId.HYBRID")
+                                string pageGMapType = webBrowserMap.Document.All["MapTypeId"].GetAttribute("value");
+                                if (pageGMapType == "google.maps.MapTypeId.ROADMAP" ||
+                                    pageGMapType == "google.maps.MapTypeId.TERRAIN" ||
+                                    pageGMapType == "google.maps.MapTypeId.SATELLITE" ||
+                                    pageGMapType == "google.maps.MapTypeId.HYBRID")
                                 {
-                                    this.gmapType = mgapType;
+                                    this.gmapType = pageGMapType;
                                 }
                             }
                         }
@@ -1549,10 +1547,8 @@ namespace TvMaps
 
             if (iHighSec == 0x00012000)
             {
-                string szMessage = g_strIESecurityWarning;
-                string szTitle = g_strTitle;
                 //在Vista系统，下面函数弹出的窗口带有安全红盾。
-                MessageBox.Show(szMessage, szTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(g_strIESecurityWarning, g_strTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 Environment.Exit(0);
             }
         }
@@ -1692,8 +1688,7 @@ namespace TvMaps
                 // If a help viewer with this title is already running, no second one is started.
                 // The help file comes from the current UI culture's folder, or en-US when that
                 // file does not exist.
-                Process[] hhprocess = new System.Diagnostics.Process[12];
-                hhprocess = Process.GetProcessesByName("hh");
+                Process[] hhprocess = Process.GetProcessesByName("hh");
                 //如果已经开启，直接返回。
                 if (hhprocess.Length > 0)
                 {
