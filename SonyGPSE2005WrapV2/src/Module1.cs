@@ -1,25 +1,25 @@
 internal class Module1 {
     [System.Runtime.InteropServices.DllImport("kernel32.dll", EntryPoint = "ResetEvent", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public static extern unsafe int ResetEvent(void* p0);
+    public static extern unsafe int ResetEvent(void* hEvent);
     [System.Runtime.InteropServices.DllImport("kernel32.dll", EntryPoint = "SetEvent", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public static extern unsafe int SetEvent(void* p0);
+    public static extern unsafe int SetEvent(void* hEvent);
     [System.Runtime.InteropServices.DllImport("kernel32.dll", EntryPoint = "WaitForSingleObject", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.StdCall)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public static extern unsafe uint WaitForSingleObject(void* p0, uint p1);
+    public static extern unsafe uint WaitForSingleObject(void* hHandle, uint dwMilliseconds);
     /// <summary>
     /// Reads the native handle stored 4 bytes into the event object; a null handle returns 0
     /// without waiting, which equals WAIT_OBJECT_0, so callers cannot tell it from a signalled
     /// wait.
     /// </summary>
     internal static unsafe uint WaitEvent(CGPSEEventHanlde* eventHandle, uint dwTimeOut) {
-        int result = 0;
+        uint result = 0;
         void* handle = *(void**)((byte*)eventHandle + 4);
         if (handle != null) {
-            result = (int)WaitForSingleObject(handle, dwTimeOut);
+            result = WaitForSingleObject(handle, dwTimeOut);
         }
-        return (uint)result;
+        return result;
     }
     /// <summary>
     /// Does nothing when the object holds no native handle; the SetEvent result is discarded.
@@ -122,16 +122,15 @@ internal class Module1 {
     internal static System.Reflection.Assembly AssemblyResolve(object Sender, System.ResolveEventArgs args) {
         string path;
         string[] nameParts;
-        char[] separators = new char[1];
-        separators[0] = ',';
+        char[] separators = { ',' };
         nameParts = args.Name.Split(separators);
         if (0 == nameParts[0].CompareTo("WMCoreAPI")) {
             // A missing key yields null here, while a missing value under an existing key yields
             // the empty default, giving the path "\WMCoreAPI.dll".
-            if (Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\WMCore", "WMCorePath", (object)"") == null) {
+            if (Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\WMCore", "WMCorePath", "") == null) {
                 return null;
             }
-            path = (string)Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\WMCore", "WMCorePath", (object)"");
+            path = (string)Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\SOFTWARE\\WMCore", "WMCorePath", "");
             path = string.Concat(path, "\\WMCoreAPI.dll");
             return System.Reflection.Assembly.LoadFile(path, System.Reflection.Assembly.GetExecutingAssembly().Evidence);
         }
