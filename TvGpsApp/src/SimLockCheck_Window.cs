@@ -55,7 +55,6 @@ namespace TvGpsApp
             PIN_TextBox.KeyPress += new System.Windows.Forms.KeyPressEventHandler(PIN_TextBox_KeyPress);
 
             UnlockStatus_Label.Visible = false;
-            UnlockStatus_Label.Hide();
         }
 
         //Allow only integer values in PIN number textBox
@@ -115,8 +114,6 @@ namespace TvGpsApp
                 if (objThisClass_ResMgr != null)
                 objThisClass_ResMgr.ReleaseAllResources();
             }
-            return;
-
         }
         private void SimLockCheck_Close_Button_Click(object sender, EventArgs e)
         {
